@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds no behaviour; both Unity callbacks are empty.
+/// </summary>
+public class MapController: MonoBehaviour
+{
+	// Use this for initialization
+	void Start () 
+	{
+		
+	}
+
+	// Update is called once per frame
+	void Update () 
+	{
+		
+	}
+}

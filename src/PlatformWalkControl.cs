@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PlatformWalkControl : MonoBehaviour {
+	public HeroController myHero;
+
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}
