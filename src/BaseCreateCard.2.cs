@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using Component = UnityEngine.Component;
 using UnityEngine;
 /// <summary>
 /// 制作卡牌
@@ -59,26 +60,6 @@ public enum CARD_LINE
 
 }
 
-public enum Calc_Difficult
-{
-    HARD,
-    NORMAL,
-    EASY,
-}
-
-public enum Calc_Level
-{
-    LEVEL_ONE,
-    LEVEL_TWO,
-    LEVEL_THREE,
-}
-
-public enum Calc_Play_Mode
-{
-    STUDY,
-    EXAM,
-}
-
 [System.Serializable]
 public struct ChatAction
 {
@@ -94,12 +75,6 @@ public struct ChatAction
     public string maskContent;
     [Header("黑屏延迟显示时间")]
     public float maskDelayTime;
-}
-
-public enum CheckCategory
-{
-    GIRL,
-    CATCH_AREA,
 }
 
 public enum ColorCategory
@@ -209,14 +184,6 @@ public enum HintCategory
     Photo,
     Money,
     Self,
-}
-
-public enum HouseBtnEnum
-{
-    None,
-    Bed,
-    Desk,
-    Door,
 }
 
 /// <summary>

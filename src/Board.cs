@@ -21,7 +21,7 @@ public class Board : MonoBehaviour,IListener
     public TagController myTagController;
     public PhotoController myPhotoController;
 
-    public GAME_STATE gameState = GAME_STATE.NORMAL;
+    public GAME_STATE gameState = GAME_STATE.PLAYER_RUN;
 
 
     public TextAsset CardDataFile;
@@ -152,7 +152,7 @@ public class Board : MonoBehaviour,IListener
 
         // Immediate cards show only when the state is exactly NORMAL, so any added flag such as
         // PLAYER_STOP holds them back.
-        if (gameState == GAME_STATE.NORMAL && immediatelyCardStack.Count > 0)
+        if (gameState == GAME_STATE.PLAYER_RUN && immediatelyCardStack.Count > 0)
         {
             immeTimer += Time.deltaTime;
             if (immeTimer > immeTimeInterval)
@@ -373,7 +373,7 @@ public class Board : MonoBehaviour,IListener
         print(string.Format("~~~~ the value game State is : {0} ", gameState.ToString()));
         // Walking comes back only when no flag at all is set, not merely when PLAYER_STOP is
         // cleared.
-        if (gameState == GAME_STATE.NORMAL)
+        if (gameState == GAME_STATE.PLAYER_RUN)
         {
             myPlayer.EnableWalk(true);
         }

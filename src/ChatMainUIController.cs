@@ -61,7 +61,7 @@ public class ChatMainUIController : MonoBehaviour, IListener
 
         for (int j = 0; j < tmpList.Count; j++)
         {
-            if (tmpList[j].who == ChatWho.ME)
+            if (tmpList[j].who == TalkCharacterStruct.MY)
             {
                 BuildTalk(tmpList[j].content);
             }

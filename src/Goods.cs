@@ -137,8 +137,8 @@ public class Goods : MonoBehaviour,
     /// <param name="eventData"></param>
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // Items with no position are neither draggable nor clickable.
-        if (GoodsPosition.None == positionStatus)
+        // Items still in the shop are neither draggable nor clickable.
+        if (GoodsPosition.Shop == positionStatus)
         {
             return;
         }
@@ -164,7 +164,7 @@ public class Goods : MonoBehaviour,
     /// <param name="eventData"></param>
     public void OnDrag(PointerEventData eventData)
     {
-        if (GoodsPosition.None == positionStatus)
+        if (GoodsPosition.Shop == positionStatus)
         {
             return;
         }
@@ -181,7 +181,7 @@ public class Goods : MonoBehaviour,
     /// <param name="eventData"></param>
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (GoodsPosition.None == positionStatus)
+        if (GoodsPosition.Shop == positionStatus)
         {
             return;
         }
@@ -210,7 +210,7 @@ public class Goods : MonoBehaviour,
     public void OnPointerClick(PointerEventData eventData)
     {
         // Items in the bag don't show details on click.
-        if (GoodsPosition.None == positionStatus || GoodsPosition.Bag == positionStatus)
+        if (GoodsPosition.Shop == positionStatus || GoodsPosition.Bag == positionStatus)
         {
             return;
         }

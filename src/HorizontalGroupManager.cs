@@ -8,7 +8,7 @@ public class HorizontalGroupManager : MonoBehaviour {
 	/// <summary>
 	/// 游戏状态
 	/// </summary>
-	public GAME_STATE gameState = GAME_STATE.NONE;
+	public GAME_STATE gameState = GAME_STATE.PLAYER_RUN;
 
 	public int curIndex;
 
@@ -63,7 +63,7 @@ public class HorizontalGroupManager : MonoBehaviour {
 			// once every flag is clear.
 			gameState &= ~GAME_STATE.PLAYER_STOP;
 		}
-		if ( GAME_STATE.NONE == gameState ) {
+		if ( GAME_STATE.PLAYER_RUN == gameState ) {
 			if (null != horizontalGroups[curIndex].player) {
 	            horizontalGroups[curIndex].player.EnableWalk(true);
 	        }

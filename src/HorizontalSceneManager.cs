@@ -11,7 +11,7 @@ public class HorizontalSceneManager : MonoBehaviour {
 	/// <summary>
 	/// 游戏状态
 	/// </summary>
-	public GAME_STATE gameState = GAME_STATE.NONE;
+	public GAME_STATE gameState = GAME_STATE.PLAYER_RUN;
 
 	public PlayerController ctrlPlayer;
 	public GameObject mainCamera;
@@ -186,7 +186,7 @@ public class HorizontalSceneManager : MonoBehaviour {
 		if ( !isMoving ) {
 			gameState &= ~GAME_STATE.PLAYER_STOP;
 		}
-		if ( GAME_STATE.NONE == gameState ) {
+		if ( GAME_STATE.PLAYER_RUN == gameState ) {
 			// 角色可以进行移动
 			if (null != ctrlPlayer) {
 	            ctrlPlayer.EnableWalk(true);

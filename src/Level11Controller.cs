@@ -68,7 +68,7 @@ public class Level11Controller: MonoBehaviour, IListener {
 			showGameObjectList [0].gameObject.SetActive (true);
 			break;
 		//load Chat
-		case PART_CATEGORY.PHONE_CHAT:
+		case PART_CATEGORY.PHONE:
 			showGameObjectList [1].gameObject.SetActive (true);
 			break;
 		//load Talk

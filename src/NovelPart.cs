@@ -7,7 +7,7 @@ public class NovelPart : MonoBehaviour
 {
     public int process = 0;
     public int quality = 0;
-    public NOVEL_RANK rank = NOVEL_RANK.N1;
+    public NOVEL_RANK rank = NOVEL_RANK.N;
     /// <summary>
     /// One threshold per rank, indexed by Rank; qualityList and rankImgList each need an entry for
     /// every rank that can be reached.

@@ -122,7 +122,7 @@ public class Picture : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 						return;
 				}
 				//如果位置处于展览柜或者是墙上，不可以拖。如果处于展示状态则也不能拖拽
-				if (positionStatus == PicturePosition.InShowCategory ||
+				if (positionStatus == PicturePosition.None ||
 				    positionStatus == PicturePosition.Award ||
 				    positionStatus == PicturePosition.ShowAtWall) {
 						return;
@@ -153,7 +153,7 @@ public class Picture : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 						return;
 				}
 				//如果位置处于展览柜或者是墙上，不可以拖。如果处于展示状态则也不能拖拽
-				if (positionStatus == PicturePosition.InShowCategory ||
+				if (positionStatus == PicturePosition.None ||
 				    positionStatus == PicturePosition.Award ||
 				    positionStatus == PicturePosition.ShowAtWall) {
 						return;
@@ -190,7 +190,7 @@ public class Picture : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 						return;
 				}
 				//如果位置处于展览柜或者是墙上，不可以拖。如果处于展示状态则也不能拖拽
-				if (positionStatus == PicturePosition.InShowCategory ||
+				if (positionStatus == PicturePosition.None ||
 				    positionStatus == PicturePosition.Award ||
 				    positionStatus == PicturePosition.ShowAtWall) {
 						return;

@@ -80,11 +80,11 @@ public class Scroller : MonoBehaviour,IListener
     {
         // Scrolling pauses whenever an existing scene or group manager is not RUNNING; an absent
         // manager does not block it.
-        if (null != HorizontalSceneManager.instance && GameState.RUNNING != HorizontalSceneManager.instance.gameState)
+        if (null != HorizontalSceneManager.instance && GAME_STATE.PLAYER_RUN != HorizontalSceneManager.instance.gameState)
         {
             return;
         }
-        if (null != HorizontalGroupManager.instance && GameState.RUNNING != HorizontalGroupManager.instance.gameState)
+        if (null != HorizontalGroupManager.instance && GAME_STATE.PLAYER_RUN != HorizontalGroupManager.instance.gameState)
         {
             return;
         }

@@ -211,7 +211,7 @@ public class UI_DragCar : UIPanelBase
         // Both waits start together: girl at 1.5 s, chat at 4 s after the game ends.
         StartCoroutine(WaitForShowChat());
         //开启微信女孩自动位移
-        HorizontalGroupManager.instance.ShowOtherPlayer();
+        HorizontalGroupManager.instance.ShowOtherPlayer(true);
         HorizontalGroupManager.instance.SetOtherPlayerWalk(false);
     }
 

@@ -98,7 +98,7 @@ namespace DG.Tweening
                     running.Remove(t);
                     if (t.onComplete != null)
                     {
-                        t.onComplete();
+                        UnityHost.Guard(() => t.onComplete());
                     }
                 }
             }

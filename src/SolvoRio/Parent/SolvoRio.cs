@@ -231,13 +231,13 @@ namespace SolvoRio.Parent
 		/// Extra role data is flattened to "k=v&amp;k=v" before crossing to native code; an empty
 		/// or null map becomes an empty string.
 		/// </summary>
-		public void LoginOkNorraVel (string roleId, string roleName, string roleLevel, string zoneId, string zoneName, Dictionary<string, string> maps)
+		public void LoginOkZTGame (string roleId, string roleName, string roleLevel, string zoneId, string zoneName, Dictionary<string, string> maps)
 		{
 			string extra = SolvoRioUtil.dictionaryToString(maps);
 			SolvoRio_nativeLoginOkNorraVel (roleId, roleName, roleLevel, zoneId, zoneName, extra);
 		}
 
-		public void CreateRoleNorraVel (string roleId, string roleName, string roleLevel, string zoneId, string zoneName, Dictionary<string, string> maps)
+		public void CreateRoleZTGame (string roleId, string roleName, string roleLevel, string zoneId, string zoneName, Dictionary<string, string> maps)
 		{
 			string extra = SolvoRioUtil.dictionaryToString(maps);
 			SolvoRio_nativeCreateRoleNorraVel (roleId, roleName, roleLevel, zoneId, zoneName, extra);				
@@ -247,7 +247,7 @@ namespace SolvoRio.Parent
 		/// Note the native order here: zoneId and zoneName come before level, unlike the login and
 		/// create-role reports.
 		/// </summary>
-		public void RoleLevelUpNorraVel (string roleId, string roleName, string zoneId, string zoneName, string level, Dictionary<string, string> maps)
+		public void RoleLevelUpZTGame (string roleId, string roleName, string zoneId, string zoneName, string level, Dictionary<string, string> maps)
 		{
 			string extra = SolvoRioUtil.dictionaryToString(maps);
 			SolvoRio_nativeRoleLevelUpNorraVel (roleId, roleName, zoneId, zoneName, level, extra);
