@@ -322,6 +322,8 @@ public class ChatToGirlItem : MonoBehaviour
         }
 
         isDelayShowResponse = true;
+        isDelayShowChoose = false;
+        fTempTimeCalChoose = 0.0f;
 
         RefreshBoyTalk(groupID * optionNumber + answerID);
         RefreshAnswerOption(int.MaxValue);
