@@ -72,6 +72,7 @@ public class UI_FictionAward : UIPanelBase
                 lstOriTxt.Add(tranTxt.GetComponent<Text>());
             }
             StartShowDanMu();
+            StartCoroutine(WaitForClose());
             tranRoot.gameObject.SetActive(true);
 
         }

@@ -46,9 +46,15 @@ public class UI_HeatGrow : UIPanelBase {
             img.fillAmount += fValue;
         }
 
+        public bool IsFull()
+        {
+            return 1f <= img.fillAmount;
+        }
+
     }
 
     private List<GrowItem> lstItem;
+    private bool isFinish;
 
     private void Start()
     {
@@ -62,10 +68,19 @@ public class UI_HeatGrow : UIPanelBase {
     private void Update()
     {
         float f = Time.deltaTime;
+        bool isAllFull = true;
 
         for(int i=0; i<lstItem.Count; i++)
         {
             lstItem[i].OnUpdate(f);
+            isAllFull = isAllFull && lstItem[i].IsFull();
+        }
+
+        // 全部热度满了，关卡结束
+        if (isAllFull && !isFinish)
+        {
+            isFinish = true;
+            StartCoroutine(WaitForClose());
         }
     }
 

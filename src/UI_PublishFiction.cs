@@ -438,9 +438,10 @@ public class UI_PublishFiction : UIPanelBase
             img.fillAmount += fValue;
             if (1 <= img.fillAmount)
             {
-                // The flag is cleared before the callback, so the callback runs only once per
-                // upload.
+                // Both flags are cleared before the callback, so a finished slot cannot be
+                // clicked again and the callback runs only once per slot.
                 isUploading = false;
+                isCanClick = false;
                 if (null != uploadback)
                 {
                     uploadback();
