@@ -422,7 +422,7 @@ public class AudioManager : SingletonForMono<AudioManager>
 		{
 			if (isPlaying)
 			{
-				timer -= Time.deltaTime;
+				timer -= Time.unscaledDeltaTime;
 				// Frame time is subtracted, so a slot can be released up to one frame late.
 				if (0 >= timer)
 				{

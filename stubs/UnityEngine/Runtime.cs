@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
+        public static float unscaledDeltaTime { get; private set; }
+
         public static float time { get; private set; }
 
         public static float realtimeSinceStartup { get; private set; }
@@ -24,6 +26,7 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             deltaTime = dt * scale;
+            unscaledDeltaTime = dt;
             time += deltaTime;
             realtimeSinceStartup += dt;
         }
@@ -32,6 +35,7 @@ namespace UnityEngine
         {
             scale = 1f;
             deltaTime = 0f;
+            unscaledDeltaTime = 0f;
             time = 0f;
             realtimeSinceStartup = 0f;
         }
