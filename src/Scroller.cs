@@ -160,9 +160,8 @@ public class Scroller : MonoBehaviour,IListener
         {
             fChangeTmpTime -= changeSpeedAverageTime;
             speedCoefficient += fChangeValue;
-            // The end check only catches rising values; a ramp toward a smaller coefficient never
-            // ends and keeps falling.
-            if(fChangeEndValue <= speedCoefficient)
+            // The ramp ends on reaching the end value, rising or falling.
+            if(0.0f <= fChangeValue ? fChangeEndValue <= speedCoefficient : speedCoefficient <= fChangeEndValue)
             {
                 speedCoefficient = fChangeEndValue;
                 fChangeTmpTime = 0.0f;
