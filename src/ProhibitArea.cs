@@ -62,9 +62,7 @@ public class ProhibitArea : MiniGameBase
 			{
 				lstArea[i].OnUpdate();
 
-				// Any single bar reaching the die zone ends the game as a loss. isEnd is set, but
-				// the loop still finishes this frame, so the success check below can also start a
-				// coroutine.
+				// Any single bar reaching the die zone ends the game as a loss, reported once.
 				if(true == lstArea[i].CheckInDieArea(fLiveWidth))
 				{
 					isEnd = true;
@@ -74,6 +72,7 @@ public class ProhibitArea : MiniGameBase
 					ProhibitArea.GrowAreaItem.isCanClick = false;
 
 					StartCoroutine(GameFinishFail());
+					return;
 				}
 
 				// Success needs every bar pushed back to the born zone at the same time; one bar

@@ -113,9 +113,7 @@ public class RhythmArea : MiniGameBase
             if (-fLeftAreaHeight >= y)
             {
                 Destroy(lstLeftItem[i].gameObject);
-                // Removing inside a forward loop shifts the next note into slot i, so that note is
-                // not moved this frame.
-                lstLeftItem.RemoveAt(i);
+                lstLeftItem.RemoveAt(i--);
 
                 nCurValue -= leftDownFailValue;
                 // The score is clamped at zero so penalties never push it below the slider
@@ -139,7 +137,7 @@ public class RhythmArea : MiniGameBase
             if (-fRightAreaHeight >= y)
             {
                 Destroy(lstRightItem[i].gameObject);
-                lstRightItem.RemoveAt(i);
+                lstRightItem.RemoveAt(i--);
 
                 nCurValue -= rightDownFailValue;
                 nCurValue = 0 > nCurValue ? 0 : nCurValue;
@@ -247,7 +245,7 @@ public class RhythmArea : MiniGameBase
                 isClickSuccess = true;
                 StartCoroutine(ShowHitEffect(true));
                 Destroy(lstLeftItem[i].gameObject);
-                lstLeftItem.RemoveAt(i);
+                lstLeftItem.RemoveAt(i--);
             }
         }
 
@@ -304,7 +302,7 @@ public class RhythmArea : MiniGameBase
                 isClickSuccess = true;
                 StartCoroutine(ShowHitEffect(false));
                 Destroy(lstRightItem[i].gameObject);
-                lstRightItem.RemoveAt(i);
+                lstRightItem.RemoveAt(i--);
             }
         }
 
