@@ -566,6 +566,24 @@ public class CardGameController : MonoBehaviour, ICardListener
         }
     }
 
+    /// <summary>
+    /// A card removed at or before the one being processed moves the rest down a place, so the
+    /// index moves back with them and the next card of the day is not skipped.
+    /// </summary>
+    private void RemoveState(StateCard card)
+    {
+        int index = stateList.IndexOf(card);
+        if (index < 0)
+        {
+            return;
+        }
+        stateList.RemoveAt(index);
+        if (index <= stateCardIndex)
+        {
+            stateCardIndex--;
+        }
+    }
+
     private void ProcessStateCardFinish()
     {
         if (ProcessStatus.StateCard != processStatus)
@@ -1234,7 +1252,7 @@ public class CardGameController : MonoBehaviour, ICardListener
 
         StateCard target = inArgs.card;
         // Removing from the list before destroying keeps stateList free of destroyed cards.
-        stateList.Remove(target);
+        RemoveState(target);
         Destroy(target.gameObject);
     }
 
@@ -1296,12 +1314,12 @@ public class CardGameController : MonoBehaviour, ICardListener
 
             // Both cards leave the list before DestroySelf, so the day's processing never reaches
             // a destroyed card.
-            stateList.RemoveAt(targetInt);
+            RemoveState(tmpState1);
             //调用保留参数的销毁
             tmpState1.DestroySelf();
             
             StateCard tmpState2 = inArgs.currentCard;
-            stateList.Remove(tmpState2);
+            RemoveState(tmpState2);
             //调用保留参数的销毁
             tmpState2.DestroySelf();
         }

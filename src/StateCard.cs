@@ -252,8 +252,7 @@ public class StateCard : MonoBehaviour, ICardListener
             if(BuildTime >= buildCardInterval)
             {
                 BuildTime = 0;
-                GameObject tmp = Instantiate(willBuildStateCard);
-                CardEventManager.Instance.PostNotification(CARD_EVENT_TYPE.BUILD_STATE_CARD, this, tmp);
+                CardEventManager.Instance.PostNotification(CARD_EVENT_TYPE.BUILD_STATE_CARD, this, willBuildStateCard);
             }
         }
 
