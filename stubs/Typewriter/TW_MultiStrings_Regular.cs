@@ -1,6 +1,7 @@
 // Stand-in for the typewriter asset's one-string component (its sibling TW_MultiStrings_All is in
-// src): once start is set it types ORIGINAL_TEXT into the Text on its object, a character a frame,
-// and sets isFinished at the end. A new ORIGINAL_TEXT starts the typing over.
+// src): each time start is set it types the next character of ORIGINAL_TEXT into the Text on its
+// object (the callers set it on each tap, then every thresholdTime seconds), and sets isFinished at
+// the end. A new ORIGINAL_TEXT starts the typing over.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,6 +30,7 @@ public class TW_MultiStrings_Regular : MonoBehaviour
         {
             return;
         }
+        start = false;
         charIndex++;
         GetComponent<Text>().text = original.Substring(0, System.Math.Min(charIndex, original.Length));
         if (charIndex >= original.Length)
