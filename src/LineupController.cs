@@ -97,8 +97,13 @@ public class LineupController : MonoBehaviour
                 UIManager.instance.ShowUI(itemGroup.GetPopupUI(index - 1));
             }
 
-            // With no dialogue the popup closes at once; otherwise it is only marked closable.
+            // With no dialogue, or the dialogue already over, the popup closes; otherwise it is only
+            // marked closable.
             if (boyTalk.Count == 0 && girlTalk.Count == 0)
+            {
+                UIManager.instance.CloseUI(EnumPopupUI.UI_Lineup);
+            }
+            else if (UI_Lineup.canCloseUI)
             {
                 UIManager.instance.CloseUI(EnumPopupUI.UI_Lineup);
             }

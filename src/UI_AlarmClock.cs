@@ -15,7 +15,8 @@ public class UI_AlarmClock : UIPanelBase {
 
     // Path
     private static readonly string boyinquilt = "Group1/Horizontal/Farthest/bgFarthest8/boyinquilt";
-    private static readonly string emptyquilt = "Group1/Horizontal/Farthest/bgFarthest8/quilt";
+    // Hidden until Close, so looked up beside boyinquilt: GameObject.Find sees only active objects
+    private static readonly string emptyquilt = "quilt";
 
 
     // Comp
@@ -61,7 +62,7 @@ public class UI_AlarmClock : UIPanelBase {
         GameObject WayuanObj = GameObject.Find(boyinquilt);
         WayuanObj.SetActive(false);
 
-        GameObject renWayuanObj = GameObject.Find(emptyquilt);
+        GameObject renWayuanObj = WayuanObj.transform.parent.Find(emptyquilt).gameObject;
         renWayuanObj.SetActive(true);
 
         if (null != tranRoot)
