@@ -80,7 +80,7 @@ public class UI_AskCoffee : UIPanelBase
 
     private void OnClickBg()
     {
-        // Clicks after the second are ignored, because the count is never raised past 1.
+        // Clicks after the second are ignored.
         if (this.nClickCount == 0)
         {
             this.nClickCount++;
@@ -88,6 +88,7 @@ public class UI_AskCoffee : UIPanelBase
         }
         else if (this.nClickCount == 1)
         {
+            this.nClickCount++;
             tranBoyTalk.gameObject.SetActive(false);
             tranGirlTalk.gameObject.SetActive(false);
 

@@ -7,10 +7,10 @@ using UnityEngine.UI;
 public class UI_PersuadeWriteFiction : UIPanelBase
 {
     /// <summary>
-    /// Path is resolved with GameObject.Find, so it only matches while that object is active in the
-    /// scene; if it is missing, Init skips it.
+    /// Parent of the hidden "sit": GameObject.Find only sees active objects, so "sit" is looked up
+    /// under it; if either is missing, Init skips it.
     /// </summary>
-    static readonly string strSitPath = "Group3/Horizontal/Middle/bgMiddle8/sit";//该对象隐藏显示
+    static readonly string strSitPath = "Group3/Horizontal/Middle/bgMiddle8";//sit:该对象隐藏显示
 
     [Header("关卡结束延迟关闭UI的时间")]
     public float finishStayTime;
@@ -80,8 +80,9 @@ public class UI_PersuadeWriteFiction : UIPanelBase
             HorizontalGroupManager.instance.ShowPlayer(false);
             HorizontalGroupManager.instance.ShowOtherPlayer(false);
 
-            GameObject goSit = GameObject.Find(strSitPath);
-            if (null != goSit) { goSit.SetActive(true); }
+            GameObject goSitParent = GameObject.Find(strSitPath);
+            Transform tranSit = null != goSitParent ? goSitParent.transform.Find("sit") : null;
+            if (null != tranSit) { tranSit.gameObject.SetActive(true); }
 
             isCanClick = false;
             nClickCount = 0;
@@ -198,8 +199,9 @@ public class UI_PersuadeWriteFiction : UIPanelBase
             {
                 //隐藏女主第四句对白,显示转场黑屏,背景位移
                 tranGirlTalk4.gameObject.SetActive(false);
-                // Click 7 starts no CalCanTalk, but isCanClick is still true here;
-                // WaitForHideBlack starts the next cooldown only after its 3 second wait.
+                // Clicks stay locked through the black screen; WaitForHideBlack starts the next
+                // cooldown after its 3 second wait.
+                isCanClick = false;
                 tranBlack.gameObject.SetActive(true);
                 tweenAnim.DOPlayById("1");
                 tweenAnim.DOPlayById("2");

@@ -430,4 +430,256 @@ public class Level8Tests : GameTest
         Assert.True(panel == null);
         Assert.Equal(GAME_STATE.PLAYER_RUN, manager.gameState);
     }
+
+    [Fact]
+    public void F9_LineupGameALostGameRestartsAndAWinOpensTheChat()
+    {
+        Kit.Prefab<UI_LineupGame>("popup/LineupGamePopup", p =>
+        {
+            p.finishStayTime = 0.5f;
+            p.minigame = Level8Scene.Game(p.transform);
+            Kit.Path(p.transform, "chat/boytalk").SetActive(false);
+            Kit.Path(p.transform, "chat/girltalk");
+            Kit.Add<Button>(p.transform, "chat").gameObject.SetActive(false);
+            Kit.Add<Button>(p.transform, "btn");
+            Kit.Add<Button>(p.transform, "restart/btn").transform.parent.gameObject.SetActive(false);
+        });
+        UIManager.instance.ShowUI(EnumPopupUI.UI_LineupGame);
+        Kit.Run(0.1f);
+        UI_LineupGame panel = Level8Scene.Panel<UI_LineupGame>();
+        Kit.Click(panel, "btn");
+        Kit.Run(5.2f);
+        Assert.True(Shown(panel, "restart"));
+        Assert.False(panel.minigame.gameObject.activeSelf);
+        Kit.Click(panel, "restart/btn");
+        Assert.False(Shown(panel, "restart"));
+        Assert.True(panel.minigame.gameObject.activeSelf);
+        Kit.Run(0.5f);
+        Level8Scene.Win((ProhibitArea)panel.minigame);
+        Assert.False(Shown(panel, "restart"));
+        Assert.True(Shown(panel, "chat"));
+        Kit.Click(panel, "chat");
+        Assert.False(Shown(panel, "chat/boytalk"));
+        Kit.Run(3f);
+        Kit.Click(panel, "chat");
+        Assert.True(Shown(panel, "chat/boytalk"));
+        Kit.Run(0.7f);
+        Assert.True(panel == null);
+    }
+
+    [Fact]
+    public void F10_LineupCameraTheWriterTalksThenThreeShotsFlashThroughThePhotos()
+    {
+        Kit.Prefab<UI_LineupCamera>("popup/LineupCameraPopup", p =>
+        {
+            p.finishStayTime = 0.5f;
+            foreach (string flash in new[] { "flash1to0", "flash0to1" })
+            {
+                DG.Tweening.DOTweenAnimation anim = Kit.Add<DG.Tweening.DOTweenAnimation>(p.transform, flash);
+                anim.autoPlay = false;
+                anim.duration = 0.2f;
+                anim.gameObject.SetActive(false);
+            }
+            Kit.Add<Button>(p.transform, "camera/btn");
+            Kit.Path(p.transform, "camera/1");
+            Kit.Path(p.transform, "camera/2").SetActive(false);
+            Kit.Path(p.transform, "camera/3").SetActive(false);
+            p.transform.Find("camera").gameObject.SetActive(false);
+            Kit.Add<Text>(p.transform, "boytalk/Text").transform.parent.gameObject.SetActive(false);
+            Kit.Path(p.transform, "writertalk").SetActive(false);
+        });
+        UIManager.instance.ShowUI(EnumPopupUI.UI_LineupCamera);
+        Kit.Run(3.1f);
+        UI_LineupCamera panel = Level8Scene.Panel<UI_LineupCamera>();
+        Assert.Equal("。。。", panel.transform.Find("boytalk/Text").GetComponent<Text>().text);
+        Assert.True(Shown(panel, "writertalk"));
+        Kit.Run(4f);
+        Assert.False(Shown(panel, "writertalk"));
+        Assert.True(Shown(panel, "camera/1"));
+        Kit.Click(panel, "camera/btn");
+        Assert.True(Shown(panel, "flash1to0"));
+        Kit.Run(0.3f);
+        Assert.False(Shown(panel, "flash1to0"));
+        Assert.True(Shown(panel, "flash0to1"));
+        Assert.True(Shown(panel, "camera/2"));
+        Assert.False(Shown(panel, "camera/1"));
+        Kit.Click(panel, "camera/btn");
+        Kit.Run(0.3f);
+        Assert.True(Shown(panel, "camera/3"));
+        Kit.Click(panel, "camera/btn");
+        Kit.Run(0.3f);
+        Assert.False(Shown(panel, "camera"));
+        Kit.Run(0.5f);
+        Assert.True(panel == null);
+    }
+
+    [Fact]
+    public void F11_PersuadeWriteFictionTalksThroughTheBlackScreenAndTheGameToTheNextGroup()
+    {
+        manager.ChangeGroup(2);
+        GameObject sit = Kit.Path(Level8Scene.Group().horizontal.transform, "Middle/bgMiddle8/sit");
+        sit.SetActive(false);
+        Kit.Prefab<UI_PersuadeWriteFiction>("popup/PersuadeWriteFictionPopup", p =>
+        {
+            p.finishStayTime = 0.5f;
+            p.minigame = Level8Scene.Game(p.transform);
+            Kit.Add<Button>(p.transform, "bg");
+            for (int i = 1; i <= 6; i++)
+            {
+                Kit.Add<Text>(p.transform, "girltalk" + i + "/Text").transform.parent.gameObject.SetActive(false);
+                Kit.Add<Text>(p.transform, "boytalk" + i + "/Text").transform.parent.gameObject.SetActive(false);
+            }
+            Kit.Add<DG.Tweening.DOTweenAnimation>(p.transform, "black").id = "1";
+            p.transform.Find("black").gameObject.AddComponent<DG.Tweening.DOTweenAnimation>().id = "2";
+            p.transform.Find("black").gameObject.SetActive(false);
+        });
+        UIManager.instance.ShowUI(EnumPopupUI.UI_PersuadeWriteFiction);
+        Kit.Run(0.1f);
+        UI_PersuadeWriteFiction panel = Level8Scene.Panel<UI_PersuadeWriteFiction>();
+        Assert.True(sit.activeSelf);
+        Assert.False(Level8Scene.Group().player.animBoy.gameObject.activeSelf);
+        Kit.Run(6f);
+        Assert.True(Shown(panel, "girltalk1"));
+        for (int i = 1; i <= 6; i++)
+        {
+            Kit.Click(panel, "bg");
+            Kit.Run(3.1f);
+        }
+        Assert.True(Shown(panel, "girltalk4"));
+        Kit.Click(panel, "bg");
+        Assert.True(Shown(panel, "black"));
+        Kit.Run(1f);
+        Kit.Click(panel, "bg");
+        Kit.Run(2.1f);
+        Assert.False(Shown(panel, "black"));
+        Assert.True(Shown(panel, "girltalk5"));
+        Assert.False(Shown(panel, "boytalk4"));
+        for (int i = 8; i <= 10; i++)
+        {
+            Kit.Run(3.1f);
+            Kit.Click(panel, "bg");
+        }
+        Assert.True(panel.minigame.gameObject.activeSelf);
+        Level8Scene.Win((ProhibitArea)panel.minigame);
+        Assert.True(Shown(panel, "boytalk5"));
+        Kit.Run(2f);
+        Kit.Click(panel, "bg");
+        Assert.True(Shown(panel, "black"));
+        Kit.Run(1.7f);
+        Assert.True(panel == null);
+        Assert.Equal(3, manager.curIndex);
+    }
+
+    [Fact]
+    public void F12_SendTxtToBoyRingPhoneImageThenTheBoyTurnsAndTurnsBack()
+    {
+        Kit.Prefab<UI_SendTxtToBoy>("popup/SendTxtToBoyPopup", p =>
+        {
+            p.finishStayTime = 0.5f;
+            Kit.Add<Button>(p.transform, "ring");
+            Kit.Add<Button>(p.transform, "phone").gameObject.SetActive(false);
+            Kit.Path(p.transform, "phone/txt");
+            Kit.Path(p.transform, "phone/img").SetActive(false);
+            Kit.Path(p.transform, "boytalk").SetActive(false);
+        });
+        UIManager.instance.ShowUI(EnumPopupUI.UI_SendTxtToBoy);
+        Kit.Run(0.1f);
+        UI_SendTxtToBoy panel = Level8Scene.Panel<UI_SendTxtToBoy>();
+        Kit.Click(panel, "ring");
+        Assert.False(Shown(panel, "ring"));
+        Kit.Click(panel, "phone");
+        Assert.True(Shown(panel, "phone/img"));
+        Assert.False(Shown(panel, "phone/txt"));
+        Kit.Click(panel, "phone");
+        Assert.False(Shown(panel, "phone"));
+        Assert.True(Shown(panel, "boytalk"));
+        PlayerController boy = Level8Scene.Group().player;
+        Assert.Equal(180f, Turned(boy));
+        Kit.Run(3.1f);
+        Assert.Equal(360f, Turned(boy));
+        Kit.Run(0.5f);
+        Assert.True(panel == null);
+        Assert.Equal(GAME_STATE.PLAYER_RUN, manager.gameState);
+    }
+
+    [Fact]
+    public void F14_SperateInStreetPlaysItsTimedPartingAndTheCameraFollowsTheBoy()
+    {
+        PlayerController boy = Level8Scene.Group().player, girl = Level8Scene.Group().otherPlayer;
+        boy.isTrueMoving = true;
+        boy.trueMovingSpeed = 1f;
+        Kit.Prefab<UI_SperateInStreet>("popup/SperateInStreetPopup", p =>
+        {
+            p.boyTalkStartShowTime1 = 0.5f; p.boyTalkShowDuration1 = 1f;
+            p.girlTalkStartShowTime1 = 1.5f; p.girlTalkShowDuration1 = 1f;
+            p.boyTurnbackTime1 = p.boyWalkTime1 = p.girlTurnbackTime1 = p.girlWalkTime1 = 2.5f;
+            p.boyTurnbackTime2 = p.boyStopTime1 = p.girlTurnbackTime2 = p.girlStopTime1 = 3.5f;
+            p.boyTalkStartShowTime2 = 3.5f; p.boyTalkShowDuration2 = 1f;
+            p.boyTurnbackTime3 = p.boyWalkTime2 = p.girlTurnbackTime3 = p.girlWalkTime2 = 4.5f;
+            p.girlTalkStartShowTime2 = 4f; p.girlTalkShowDuration2 = 0.5f;
+            p.boyTalkStartShowTime3 = 5f; p.boyTalkShowDuration3 = 1f;
+            p.boyStopTime2 = p.cameraMoveToStartTime = 6f;
+            p.cameraMoveToDuration = 1f;
+            p.finishStayTime = 0.5f;
+            foreach (string talk in new[] { "boytalk1", "boytalk2", "boytalk3", "girltalk1", "girltalk2" })
+            {
+                Kit.Path(p.transform, talk).SetActive(false);
+            }
+        });
+        UIManager.instance.ShowUI(EnumPopupUI.UI_SperateInStreet);
+        Kit.Run(0.7f);
+        UI_SperateInStreet panel = Level8Scene.Panel<UI_SperateInStreet>();
+        Assert.True(Shown(panel, "boytalk1"));
+        Assert.False(Walking(boy));
+        Kit.Run(2.2f);
+        Assert.False(Shown(panel, "boytalk1"));
+        Assert.True(Walking(boy) && Walking(girl));
+        Assert.Equal(180f, Turned(boy));
+        Assert.Equal(0.5f, boy.animBoy.speed);
+        Assert.True(boy.transform.position.x > 0f);
+        Kit.Run(1f);
+        Assert.False(Walking(boy) || Walking(girl));
+        Assert.Equal(360f, Turned(boy));
+        Kit.Run(3f);
+        Assert.False(Walking(boy));
+        Assert.True(Walking(girl));
+        float x = boy.transform.position.x;
+        Kit.Run(0.2f);
+        Assert.Equal(x, Camera.main.transform.position.x, 3);
+        Assert.False(Walking(girl));
+        Kit.Run(0.5f);
+        Assert.True(panel == null);
+        Assert.True(Walking(boy) && Walking(girl));
+    }
+
+    [Fact]
+    public void F15_AskCoffeeTheBoyTurnsToAskAndTurnsBackOnce()
+    {
+        Kit.Prefab<UI_AskCoffee>("popup/AskCoffeePopup", p =>
+        {
+            p.finishStayTime = 0.5f;
+            Kit.Add<Button>(p.transform, "bg");
+            Kit.Path(p.transform, "boytalk");
+            Kit.Path(p.transform, "girltalk").SetActive(false);
+        });
+        ItemController item = Kit.Add<ItemController>(Kit.Make<ItemGroup>("items", g => g.groupUI.Add(EnumPopupUI.UI_AskCoffee)).transform, "item");
+        item.index = 1;
+        Kit.Run(0.1f);
+        Level8Scene.Touch(item);
+        Kit.Run(0.1f);
+        Assert.False(item.gameObject.activeSelf);
+        UI_AskCoffee panel = Level8Scene.Panel<UI_AskCoffee>();
+        PlayerController boy = Level8Scene.Group().player;
+        Assert.Equal(180f, Turned(boy));
+        Kit.Click(panel, "bg");
+        Assert.True(Shown(panel, "girltalk"));
+        Kit.Click(panel, "bg");
+        Assert.False(Shown(panel, "girltalk") || Shown(panel, "boytalk"));
+        Assert.Equal(360f, Turned(boy));
+        Kit.Click(panel, "bg");
+        Kit.Run(0.7f);
+        Assert.True(panel == null);
+        Assert.Equal(360f, Turned(boy));
+        Assert.Equal(GAME_STATE.PLAYER_RUN, manager.gameState);
+    }
 }
