@@ -145,8 +145,7 @@ public class Level8Tests : GameTest
         Kit.Run(0.3f);
     }
 
-    [Fact]
-    public void F4_ChangeClothTheMatchingOutfitWinsAndTheBoyGoesOutWithTheGirl()
+    private static UI_ChangeCloth ChangeCloth()
     {
         Kit.Prefab<UI_ChangeCloth>("popup/ChangeClothPopup", p =>
         {
@@ -167,6 +166,13 @@ public class Level8Tests : GameTest
         UI_ChangeCloth panel = Level8Scene.Panel<UI_ChangeCloth>();
         Kit.Click(panel, "btn");
         Kit.Run(0.1f);
+        return panel;
+    }
+
+    [Fact]
+    public void F4_ChangeClothTheMatchingOutfitWinsAndTheBoyGoesOutWithTheGirl()
+    {
+        UI_ChangeCloth panel = ChangeCloth();
         Swipe(panel, "change/ScrollView1", 2);
         Assert.True(Shown(panel, "change/emo/3"));
         Assert.False(Shown(panel, "change/emo/1"));
@@ -208,6 +214,23 @@ public class Level8Tests : GameTest
         Kit.Run(0.7f);
         Assert.True(panel == null);
         Assert.Equal(GAME_STATE.PLAYER_RUN, manager.gameState);
+    }
+
+    /// <summary>Emotions other than the win: a same-index pair, the pair 2 and 3, anything else.</summary>
+    [Theory]
+    [InlineData(1, 1, "4")]
+    [InlineData(2, 3, "2")]
+    [InlineData(3, 0, "3")]
+    public void ChangeClothShowsTheEmotionOfTheOutfit(int cloth, int pants, string emo)
+    {
+        UI_ChangeCloth panel = ChangeCloth();
+        Swipe(panel, "change/ScrollView2", pants);
+        Swipe(panel, "change/ScrollView1", cloth);
+        for (int i = 1; i <= 4; i++)
+        {
+            Assert.Equal(emo == i.ToString(), Shown(panel, "change/emo/" + i));
+        }
+        Assert.True(Level8Scene.Group().player.animBoy.gameObject.activeSelf);
     }
 
     private static void PhoneFour()
