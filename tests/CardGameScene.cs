@@ -64,8 +64,8 @@ public static class CardGameScene
             Kit.Add<Text>(phone.transform, "text");
             phone.inputController = Kit.Add<TW_MultiStrings_Regular>(phone.transform, "text");
             phone.inputBtnList = new List<Button> { Kit.Add<Button>(phone.transform, "screen") };
-            phone.maximumClick = 5;
-            phone.thresholdTime = 0.3f;
+            phone.maximumClick = 2;
+            phone.thresholdTime = 0.01f;
             c.mobileController = phone;
 
             ChooseCardCtrl choose = c.chooseCardCtrlGo.AddComponent<ChooseCardCtrl>();

@@ -15,10 +15,10 @@ public class CardGameTests : GameTest
         return CardGameScene.game;
     }
 
-    /// <summary>The phone's monologue: taps type it, a tap when it is done closes the phone.</summary>
+    /// <summary>The phone's monologue: taps type it (past maximumClick it types on by itself), a tap when it is done closes the phone.</summary>
     private static void ReadPhone(CardGameController game)
     {
-        for (int i = 0; i < 3 && game.mobileController.gameObject.activeSelf; i++)
+        for (int i = 0; i < 5 && game.mobileController.gameObject.activeSelf; i++)
         {
             Kit.Run(0.1f);
             Kit.Click(game.mobileController.inputBtnList[0]);
@@ -92,6 +92,10 @@ public class CardGameTests : GameTest
         Text text = game.mobileController.inputController.GetComponent<Text>();
         Kit.Run(1f);
         Assert.Equal("", text.text);
+        Kit.Click(game.mobileController.inputBtnList[0]);
+        Kit.Run(0.5f);
+        Assert.Equal("昨", text.text);
+        Kit.Click(game.mobileController.inputBtnList[0]);
         Kit.Click(game.mobileController.inputBtnList[0]);
         Kit.Run(3f);
         Assert.StartsWith("昨天做了一个噩梦", text.text);

@@ -25,6 +25,8 @@ public static class Level8Scene
             NewMobileController mobile = Kit.Add<NewMobileController>(ui.root, "Mobile");
             Kit.Add<Text>(mobile.transform, "input");
             mobile.inputController = Kit.Add<TW_MultiStrings_Regular>(mobile.transform, "input");
+            mobile.maximumClick = 0;
+            mobile.thresholdTime = 0.01f;
             mobile.inputBtnList = new List<Button> { Kit.Add<Button>(mobile.transform, "btn1"), Kit.Add<Button>(mobile.transform, "btn2") };
             mobile.gameObject.SetActive(false);
         });
