@@ -72,9 +72,8 @@ public class HouseController : MonoBehaviour {
 					monthText.text += "1日";
 				}
 
-				// carPosition holds 1-based cat indices per month, so both sides subtract one; the
-				// last entry of carPosition is never reached because the bound is strict.
-				if (0 < currentMonth && currentMonth < carPosition.Count) {
+				// carPosition holds 1-based cat indices per month, so both sides subtract one.
+				if (0 < currentMonth && currentMonth <= carPosition.Count) {
 					ShowCat(carPosition[currentMonth -1] - 1);
 				}
 				// Month 1 keeps whatever mask the scene starts with; later months pick day, night
@@ -199,7 +198,7 @@ public class HouseController : MonoBehaviour {
 
         // This repeats the cat step from Month, because the Month assignment above runs before
         // lstCat exists and ShowCat returns early.
-        if (0 < currentMonth && currentMonth < carPosition.Count) {
+        if (0 < currentMonth && currentMonth <= carPosition.Count) {
             ShowCat(carPosition[currentMonth -1] - 1);
         }
 
