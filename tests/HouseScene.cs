@@ -86,8 +86,8 @@ public static class HouseScene
         {
             k.inputController = Kit.Add<TW_MultiStrings_Regular>(go.transform, "screen");
             k.inputBtnList = Buttons(go.transform, "key0", "key1", "key2");
-            k.maximumClick = 3;
-            k.thresholdTime = 0.2f;
+            k.maximumClick = 1;
+            k.thresholdTime = 0.01f;
         });
         go.SetActive(false);
     }
