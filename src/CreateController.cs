@@ -377,8 +377,12 @@ public class CreateController : MonoBehaviour, ICreateListener
 
     public void MoveToNextPart()
     {
-        // The part index is raised before the lookups below, which need four entries in
-        // myNovelPartList; moving past part 3 runs off the list.
+        // The part index is raised before the lookups below; after the last part there is none to
+        // move to.
+        if (currentPart >= myNovelPartList.Count - 1)
+        {
+            return;
+        }
         this.currentPart++;
         MoveNovelPart(currentPart);
         myNovelPartList[currentPart].gameObject.SetActive(true);

@@ -56,11 +56,12 @@ public class LingganCard: BaseCreateCard {
 		for (int i = 0; i < passDay; i++) {
 			Work ();
 			Day--;
-			// Once Day reaches zero, DELETE_CARD is posted again on each remaining loop pass.
+			// Once Day reaches zero, DELETE_CARD is posted once and the remaining passes are dropped.
 			if (Day <= 0) {
 				//delete this card
 				OperateCardPara para2 = new OperateCardPara (this.gameObject);
 				CreateEventManager.Instance.PostNotification (CREATE_EVENT_TYPE.DELETE_CARD, this, para2);
+				break;
 			}
 		}
 	}

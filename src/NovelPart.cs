@@ -42,9 +42,9 @@ public class NovelPart : MonoBehaviour
         set
         {
             quality = value;
-            // Overflow carries into the next rank through recursion. Example: at rank 0 (threshold
-            // 25), setting 30 moves to rank 1 and leaves 5/35.
-            if (quality >= qualityList[Rank])
+            // Overflow carries into the next rank through recursion, up to the last threshold's rank.
+            // Example: at rank 0 (threshold 25), setting 30 moves to rank 1 and leaves 5/35.
+            if (Rank < qualityList.Count - 1 && quality >= qualityList[Rank])
             {
                 var tmp = quality - qualityList[Rank];
                 Rank++;
