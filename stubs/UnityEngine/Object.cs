@@ -33,13 +33,14 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return o != null; }
 
+        /// <summary>As ==: a destroyed object equals null and any other destroyed object.</summary>
         public override bool Equals(object other)
         {
             if (other == null)
             {
                 return destroyed;
             }
-            return ReferenceEquals(this, other) && !destroyed;
+            return other is Object && this == (Object)other;
         }
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
