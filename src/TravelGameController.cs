@@ -1371,7 +1371,7 @@ public class TravelGameController : MonoBehaviour
     /// </summary>
     void OnEndDragLetter(Vector2 pressionPosition)
     {
-        if (isLetterPlayingAnimation) return;
+        if (isLetterPlayingAnimation || !isCanDragLetter) return;
         if (letterDragLength <= Math.Abs(pressionPosition.x - fLetterDragStartX))
         {
             PlayOpenLetter();
@@ -1650,8 +1650,10 @@ public class TravelGameController : MonoBehaviour
     {
         // Compares by enum order: only OpenLetter comes at or after OpenLetter in the status list.
         if (TravelGameStatus.OpenLetter <= status)
+        {
             CheckPictureAtRight();
-        txtDoor.text = "快回来了";
+            txtDoor.text = "快回来了";
+        }
         RandomCat();
         picturePanel.SetActive(false);
     }
