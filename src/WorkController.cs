@@ -600,19 +600,19 @@ public class WorkController : MonoBehaviour, IWorkListener
 
         chooseBtnList[0].onClick.AddListener(() =>
         {
-            // Each choice button disables itself when tapped, so one choice runs only once per
-            // selection.
-            chooseBtnList[0].interactable = false;
+            // A tapped choice shuts all three buttons, so a card takes one choice per selection,
+            // also while an upgrade waits 0.2 s before it discards the card.
+            chooseBtnList.ForEach(x => x.interactable = false);
             chooseCard.ButtonOneClicked();
         });
         chooseBtnList[1].onClick.AddListener(() =>
         {
-            chooseBtnList[1].interactable = false;
+            chooseBtnList.ForEach(x => x.interactable = false);
             chooseCard.ButtonTwoClicked();
         });
         chooseBtnList[2].onClick.AddListener(() =>
         {
-            chooseBtnList[2].interactable = false;
+            chooseBtnList.ForEach(x => x.interactable = false);
             chooseCard.ButtonThreeClicked();
         });
 
@@ -621,7 +621,7 @@ public class WorkController : MonoBehaviour, IWorkListener
         chooseBtnList[2].GetComponentInChildren<Text>().text = chooseCard.GetBtnThreeDesc();
 
         // 检查按钮可点性
-        for (int i = 0; i < cardNum; i++)
+        for (int i = 0; i < chooseBtnList.Count; i++)
         {
             int tmp = i;
             if (!chooseCard.CheckClickable(tmp))
@@ -989,6 +989,7 @@ public class WorkController : MonoBehaviour, IWorkListener
             {
                 RemoveCard(card);
                 cardFather.currentCardList.RemoveAt(nIndexList);
+                cardFather.ReCalcNum();
                 OnClickCloseCardGroupView();
                 return;
             }
@@ -997,6 +998,7 @@ public class WorkController : MonoBehaviour, IWorkListener
             {
                 RemoveCard(card);
                 cardFather.dropCardList.RemoveAt(nIndexList);
+                cardFather.ReCalcNum();
                 OnClickCloseCardGroupView();
                 return;
             }
@@ -1094,8 +1096,8 @@ public class WorkController : MonoBehaviour, IWorkListener
         {
             strTips = GetSeasonThreeEndTips();
         }
-        tmpEndPopup.GetComponentInChildren<Text>().text = strTips;
         tmpEndPopup.SetActive(true);
+        tmpEndPopup.GetComponentInChildren<Text>().text = strTips;
     }
 
     /// <summary>
@@ -1348,8 +1350,9 @@ public class WorkController : MonoBehaviour, IWorkListener
     private IEnumerator AutoDrawCor()
     {
         yield return new WaitForSeconds(0.2f);
-        // Waits, without a time limit, until the draw pile has a card.
-        yield return new WaitUntil(() => cardFather.currentCardList.Count > 0);
+        // Waits, without a time limit, until the draw pile or the discard pile (which GetCard
+        // reshuffles into it) has a card.
+        yield return new WaitUntil(() => cardFather.currentCardList.Count > 0 || cardFather.dropCardList.Count > 0);
 
         GetCardClicked(true);
     }
@@ -1748,7 +1751,7 @@ public class WorkController : MonoBehaviour, IWorkListener
 
         public void ShowItem(bool isShow)
         {
-            root.gameObject.SetActive(true);
+            root.gameObject.SetActive(isShow);
         }
 
         public void SetCardToItem(GameObject goCard)

@@ -84,7 +84,7 @@ public class WorkShowOnce : WorkCard
             //当是剧情卡时，丢入墓地的剧情卡堆
             if (scenarioCard)
             {
-                WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.DROP_CEMETERY, this, addCardGoList[i].GetComponent<WorkCard>());
+                WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.DROP_CEMETERY, this, Instantiate(addCardGoList[i]).GetComponent<WorkCard>());
 
             }
             else
