@@ -78,6 +78,7 @@ public class ChatChoosePersonUI : MonoBehaviour
 
         choosePersonGo.SetActive(false);
         talkPersonGo.SetActive(true);
+        dialogueController.ClearUnread();
 
     }
 

@@ -28,9 +28,6 @@ public class ChatMainUIController : MonoBehaviour, IListener
     {
         father = GetComponentInParent<ChatChoosePersonUI>();
         myBoard = GameObject.FindWithTag("Board").GetComponent<Board>();
-        // Runs in Awake, before Init has set myHistory, so it depends on myHistory already holding
-        // a value at that point.
-        ClearUnread();
     }
 
     // Use this for initialization
@@ -84,10 +81,11 @@ public class ChatMainUIController : MonoBehaviour, IListener
     {
         // The child count is read once up front; Destroy is deferred to the end of the frame, so
         // indices stay valid through the loop.
-        for (int i = contentGo.transform.childCount, j = 0; j < i; j++)
+        for (int i = dialogueGo.transform.childCount, j = 0; j < i; j++)
         {
-            Destroy(contentGo.transform.GetChild(j).gameObject);
+            Destroy(dialogueGo.transform.GetChild(j).gameObject);
         }
+        lastRt = null;
     }
 
     void ClickBack()
@@ -117,8 +115,6 @@ public class ChatMainUIController : MonoBehaviour, IListener
         RectTransform tmpContent = contentGo.GetComponent<RectTransform>();
         RectTransform tmpTransForm = tmpTalk.GetComponent<RectTransform>();
 
-        // lastRt is never reset in ClearAll, so after a rebuild new bubbles continue below the
-        // previous layout's last one.
         if (lastRt == null)
         {
             tmpTransForm.anchoredPosition = new Vector2(tmpTransForm.anchoredPosition.x, -30);

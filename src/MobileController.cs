@@ -54,6 +54,7 @@ public class MobileController : MonoBehaviour,IListener
         // phone is shown again.
         HomeBtnClick();
         HideAllHint();
+        EventManager.Instance.AddListener(EVENT_TYPE.HINT_COUNT_CHANGE, this);
 
     }
 

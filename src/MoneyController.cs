@@ -93,11 +93,7 @@ public class MoneyIntervalEvnet{
 
 }
 
-/// <summary>
-/// This type derives from MonoBehaviour but is created with new, so Awake does not run for these
-/// instances.
-/// </summary>
-public class MoneyDegreeEvnet: MonoBehaviour{
+public class MoneyDegreeEvnet{
 	public string descName;
 	public List<MoneyDegree> degreeList;
 	public int currentIndex;

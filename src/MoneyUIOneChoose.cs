@@ -56,7 +56,6 @@ public class MoneyUIOneChoose : MonoBehaviour, IListener
     private void BtnClick(int _i)
     {
         chooseBtnList.ForEach(x => x.interactable = true);
-        myMoneyDegreeEvent.currentIndex = _i;
         // The matching event in the controller is found by descName, so names must be unique and
         // present, or Find returns null and this throws.
         myBoard.myMoneyController.myMoneyDegreeEventList.Find(x => x.descName == myMoneyDegreeEvent.descName).CurrentIndex = _i;

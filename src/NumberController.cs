@@ -640,8 +640,8 @@ public class NumberController : UIPopupBase,IListener {
     public void CheckAnswer()
     {
 
-        // Only fully filled answers are checked. The result is stored in hintStr and shown on the
-        // next question change.
+        // Only fully filled answers are checked. The result is kept in hintStr and shown as the
+        // quiz moves to the next question.
         if (inputIndex == numInput)
         {
             List<string> playerBuild = new List<string>();
@@ -673,6 +673,7 @@ public class NumberController : UIPopupBase,IListener {
             {
                 hintStr = "错误，下一题！";
             }
+            ClickNextQuestion(hintStr);
         }
     }
 

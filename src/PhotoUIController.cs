@@ -20,6 +20,7 @@ public class PhotoUIController : MonoBehaviour, IListener {
 		Init ();
 		leftBtn.onClick.AddListener (LeftBtnClick);
 		rightBtn.onClick.AddListener (RightBtnClick);
+		EventManager.Instance.AddListener (EVENT_TYPE.PHOTO_CHANGE, this);
 	}
 
 	void Init()
@@ -36,10 +37,8 @@ public class PhotoUIController : MonoBehaviour, IListener {
 		if (currentIndex > myPhotoList.Count) {
 			currentIndex = 0;
 		}
-		if (myPhotoList.Count == 0) {
-			currentImg.gameObject.SetActive (false);
-			currentImgDesc.gameObject.SetActive (false);
-		}
+		currentImg.gameObject.SetActive (myPhotoList.Count > 0);
+		currentImgDesc.gameObject.SetActive (myPhotoList.Count > 0);
 		if (myPhotoList.Count <= 1) {
 			leftBtn.gameObject.SetActive (false);
 			rightBtn.gameObject.SetActive (false);

@@ -72,7 +72,7 @@ public class PropertyController : MonoBehaviour, IListener {
 	}
 
 	void Start () {
-		
+		EventManager.Instance.AddListener(EVENT_TYPE.ONE_DAY_PASS, this);
 	}
 	
 	void Update () {

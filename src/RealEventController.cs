@@ -11,9 +11,9 @@ public class RealEventController : MonoBehaviour {
 
     public void InsertToCurrentEvent(CardDataStruct cardData)
     {
-        // The fetched controller is not used yet; the call only advances the round-robin index.
         ItemController tmpC = myItemControllerList[currentCounter];
         ProcessCounter();
+        GameObject.FindWithTag("Board").GetComponent<Board>().BuildUIPopup(tmpC, cardData);
     }
 
 

@@ -45,10 +45,14 @@ public class SliderPopup : UIPopupBase,IListener {
 
         consumeList.ForEach(x => x.gameObject.SetActive(false));
         getList.ForEach(x => x.gameObject.SetActive(false));
+
+        foreach(var tmp in originalUseage){
+            UpdateResult(tmp,true);
+        }
     }
 
     /// <summary>
-    /// Answers named "init", "break" and "end" are the per-frame cost, early-close and finish
+    /// Answers named "init", "break" and "end" are the starting cost, early-close and finish
     /// effects; every other answer is a chest whose name must parse as an int threshold.
     /// </summary>
     public void Init(CardDataStruct inCardData, ItemController _father)
@@ -114,8 +118,8 @@ public class SliderPopup : UIPopupBase,IListener {
     }
 
     /// <summary>
-    /// Called every frame for each "init" entry, so the consume rows accumulate the parsed value
-    /// once per frame; a value that fails to parse adds 0.
+    /// Called once at Start for each "init" entry and for each effect of an opened chest; a value
+    /// that fails to parse adds 0.
     /// </summary>
     void UpdateResult(CardAnswerEffectStruct readyToAdd ,bool isInit = false)
     {
@@ -181,18 +185,14 @@ public class SliderPopup : UIPopupBase,IListener {
 
 
     /// <summary>
-    /// Order per frame: advance, open any chest, charge the running cost, then end once; isEnd
-    /// stops MyEnd from firing again on later frames.
+    /// Order per frame: advance, open any chest, then end once; isEnd stops MyEnd from firing
+    /// again on later frames.
     /// </summary>
     void Update()
     {
         mySlider.value += updateAddValue;
 
         CheckOpenChest();
-        
-        foreach(var tmp in originalUseage){
-            UpdateResult(tmp,true);
-        }
 
         if(!isEnd && mySlider.value >= mySlider.maxValue)
         {

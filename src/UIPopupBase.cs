@@ -145,7 +145,10 @@ public class UIPopupBase : MonoBehaviour
         switch (nameOfEffect)
         {
             case "money":
-                OperateMoney((int)dparseValue);
+                if (isShow)
+                {
+                    OperateMoney((int)dparseValue);
+                }
                 break;
             case "stack":
                 AddStackInCurrentBoard(inEffect.value);
@@ -159,6 +162,7 @@ public class UIPopupBase : MonoBehaviour
                 ShowNextStaff(intParse);
                 break;
             case "day":
+                OperateDay(intParse);
                 if (isShow)
                 {
                     popString = "消耗" + dparseValue.ToString() + " 天";
@@ -214,6 +218,9 @@ public class UIPopupBase : MonoBehaviour
                 break;
             case "setTarget":
                 break;
+            case "addPhoto":
+                myBoard.myPhotoController.AddImageToMobile(intParse);
+                break;
 
         }
 
@@ -261,6 +268,7 @@ public class UIPopupBase : MonoBehaviour
         print(string.Format("@@@@ the show next staff value is : {0} ", index));
         var nextCard = myBoard.totalCard.FindTargetIndexCard(index);
         print(string.Format("@@@@ the value nextCard is : {0} ", nextCard.content));
+        myBoard.BuildUIPopup(fatherItem, nextCard);
 
     }
 
@@ -273,7 +281,10 @@ public class UIPopupBase : MonoBehaviour
 
     public void OperateDay(int value)
     {
-
+        for (int i = 0; i < value; i++)
+        {
+            EventManager.Instance.PostNotification(EVENT_TYPE.ONE_DAY_PASS, this);
+        }
     }
 
     public void OperateHealth(int value)

@@ -174,9 +174,10 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
+        /// <summary>As in Unity, the object itself is searched even when inactive; inactive children only with includeInactive.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = !destroyed && GetComponents<T>().Length > 0 ? GetComponents<T>() : GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
 
