@@ -59,7 +59,7 @@ public class NewsController : MonoBehaviour {
 		{
 			// The loop index is copied so each button's lambda reads its own index.
 			int tmp = i;
-			newsGoList[i].GetComponentInChildren<Button>(true).onClick.AddListener(() => {
+			newsGoList[i].GetComponentInChildren<Button>().onClick.AddListener(() => {
                 SingletonForMono<AudioManager>.Instance.PlayUISound(AudioConfig.buttonDefault,0.5f);
 				ReadANews(tmp);
             });

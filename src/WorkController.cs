@@ -1096,8 +1096,8 @@ public class WorkController : MonoBehaviour, IWorkListener
         {
             strTips = GetSeasonThreeEndTips();
         }
-        tmpEndPopup.SetActive(true);
         tmpEndPopup.GetComponentInChildren<Text>().text = strTips;
+        tmpEndPopup.SetActive(true);
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ public class YearOnePetingGameController : MonoBehaviour {
 
     public void ShowInfo(string inStr,float lastTime=1.5f) {
 
-        infoGo.GetComponentInChildren<Text>(true).text = inStr;
+        infoGo.GetComponentInChildren<Text>().text = inStr;
         StartCoroutine(ShowInfoCor(lastTime));
         // Moving the info to the last sibling draws it above the other UI under the same parent.
         infoGo.transform.SetAsLastSibling();

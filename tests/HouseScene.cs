@@ -101,8 +101,7 @@ public static class HouseScene
             n.unreadGoList = new List<GameObject>();
             for (int i = 0; i < 8; i++)
             {
-                n.newsGoList.Add(Kit.Path(go.transform, "srTitle/" + i));
-                Kit.Add<Button>(go.transform, "srTitle/" + i + "/btn");
+                n.newsGoList.Add(Kit.Add<Button>(go.transform, "srTitle/" + i).gameObject);
                 n.unreadGoList.Add(Kit.Path(go.transform, "srTitle/" + i + "/unread"));
             }
             n.titleText = Kit.Add<Text>(go.transform, "newsGo/title");
@@ -132,7 +131,7 @@ public static class HouseScene
         Transform t = go.transform;
         Part<YearOnePetingGameController>(go, g =>
         {
-            Kit.Add<Text>(t, "infoGo/Text");
+            Kit.Add<Text>(t, "infoGo");
             g.gameOverTips = Kit.Add<Text>(t, "gameOverPopup/tips");
             g.quitGameBtn = Kit.Add<Button>(t, "gameOverPopup/quit");
             g.hiddenPopupBtn = Kit.Add<Button>(t, "gameOverPopup/hide");

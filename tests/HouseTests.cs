@@ -155,7 +155,7 @@ public class HouseTests : GameTest
         Tap(h.deskOperateUIList[1], 0.1f);
         Transform list = h.newsGo.transform.Find("srTitle");
         Assert.True(list.Find("1").gameObject.activeSelf && !list.Find("2").gameObject.activeSelf);
-        Tap(list.Find("1/btn").GetComponent<Button>(), 0.1f);
+        Tap(list.Find("1").GetComponent<Button>(), 0.1f);
         Assert.Equal("小长假期间各景区人数创历史最低", h.newsController.titleText.text);
         Assert.False(list.Find("1/unread").gameObject.activeSelf);
         Tap(h.newsController.closeBtn, 2f);
@@ -163,7 +163,7 @@ public class HouseTests : GameTest
         Tap(h.deskBtn, 0.1f);
         Assert.True(h.newsTipsIcon.activeSelf);
         Tap(h.deskOperateUIList[1], 0.1f);
-        Tap(list.Find("0/btn").GetComponent<Button>(), 0.1f);
+        Tap(list.Find("0").GetComponent<Button>(), 0.1f);
         Assert.Equal("《蛋生少女》上线！预约过百万！二次元大厂十年磨一剑！知名声优倾情献声！", h.newsController.contentText.text);
         Tap(h.newsController.closeBtn, 2f);
         Tap(h.deskBtn, 0.1f);

@@ -134,7 +134,7 @@ public static class Level5Scene
             w.noticeHeart = 2;
             w.maxKpiList = new List<float> { 10, 10, 10, 10 };
             w.heartSlider.maxValue = 20;
-            Kit.Add<Text>(w.transform, "tmpEndPopup/Text");
+            Kit.Add<Text>(w.transform, "tmpEndPopup");
             w.continueBtn = Kit.Add<Button>(w.transform, "tmpEndPopup/continue");
             w.lifePlanMask = Kit.Add<Button>(w.transform, "lifePlan/mask");
             w.planPaper = Kit.Path(w.transform, "lifePlan/paper").transform;

@@ -57,7 +57,7 @@ public class Level5Tests : GameTest
         Choose("deadline", 0);
         Assert.Equal(10f, w.kpiSlider.value);
         Assert.True(w.tmpEndPopup.activeSelf);
-        Assert.Contains("你的绩效是 S", Text(w.tmpEndPopup.transform, "Text"));
+        Assert.Contains("你的绩效是 S", w.tmpEndPopup.GetComponent<Text>().text);
         Kit.Click(w.continueBtn);
         Assert.Equal("第二季度", w.seasonText.text);
         Assert.Equal(0f, w.kpiSlider.value);
@@ -224,7 +224,7 @@ public class Level5Tests : GameTest
         }
         else
         {
-            Assert.Contains(popup, Text(g.tmpEndPopup.transform, "Text"));
+            Assert.Contains(popup, g.tmpEndPopup.GetComponent<Text>().text);
         }
     }
 
