@@ -48,7 +48,7 @@ public class AppCtrl : MonoBehaviour {
 			} else {
 				ToGoNext ();
 			}
-		} else if (index >= progressCountList.Count) {
+		} else if (true == isRunProgress && index >= progressCountList.Count) {
 			//下载动作
 			downloadCtl.DownloadFinished ();
 			isRunProgress = false;

@@ -13,6 +13,10 @@ public class ComputerHomeCtrl : MonoBehaviour,IComListener {
 			x.SetActive(false);
 
 		});
+		for (int i = 0; i < appBtnList.Count; i++) {
+			int index = i;
+			appBtnList [i].onClick.AddListener (() => OpenApp (index));
+		}
 	}
 	
 	// Update is called once per frame

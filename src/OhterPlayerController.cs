@@ -22,6 +22,7 @@ public class OhterPlayerController : MonoBehaviour
     private void Start()
     {
         tranRoot    = transform;
+        animPlayer  = GetComponentInChildren<Animator>();
     }
 
     private void Update()

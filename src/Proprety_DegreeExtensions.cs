@@ -22,6 +22,12 @@ public static class Proprety_DegreeExtensions
                 return "B";
             case Proprety_Degree.B_plus:
                 return "B+";
+            case Proprety_Degree.A:
+                return "A";
+            case Proprety_Degree.A_plus:
+                return "A+";
+            case Proprety_Degree.S:
+                return "S";
             default:
                 return "E";
         }

@@ -90,8 +90,8 @@ public class TalkController : MonoBehaviour, IListener
     {
         yield return new WaitForSeconds(1f);
         if (isEnd) { 
-            chooseBtnList[0].GetComponentInChildren<Text>().text = "你是认真的吗？";
-            chooseBtnList[1].GetComponentInChildren<Text>().text = "天呐我为什么不愿意。";
+            chooseBtnList[0].GetComponentInChildren<Text>(true).text = "你是认真的吗？";
+            chooseBtnList[1].GetComponentInChildren<Text>(true).text = "天呐我为什么不愿意。";
             yield return new WaitForSeconds(1f);
         }
         chooseGo.SetActive(true);

@@ -62,12 +62,21 @@ namespace UnityEngine
         /// <summary>The state last played, else the default state.</summary>
         public string currentState { get { return state ?? defaultState; } }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
 
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
+        /// <summary>With no time given, a state already playing goes on from where it is, as in Unity.</summary>
         public void Play(string stateName, int layer, float normalizedTime)
         {
+            if (float.IsNegativeInfinity(normalizedTime))
+            {
+                if (currentState == stateName)
+                {
+                    return;
+                }
+                normalizedTime = 0f;
+            }
             state = stateName;
             stateTime = normalizedTime * StateLength();
         }
