@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the UI_* panels. While any panel is shown the player stops walking and the day count
-/// waits; closing the last shown panel lets the walk and the count go on.
+/// Base of the UI_* panels. While any panel is shown the player stops walking; closing the last
+/// shown panel lets the walk go on and starts the menu's day count.
 /// </summary>
 public class UIPanelBase : MonoBehaviour
 {
