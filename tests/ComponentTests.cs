@@ -83,7 +83,6 @@ public class ComponentTests : GameTest
     [Fact]
     public void N5_CloseDemoQuitsAndTheQuitIsReported()
     {
-        Analytics.sent.Clear();
         Kit.Make<UmengAndroidLifeCycleCallBack>("umeng");
         Kit.Make<closedemo>("close").CloseDemo();
         Assert.Equal(new[] { "onKillProcess" }, Analytics.sent);

@@ -331,11 +331,10 @@ public class FlowTests : GameTest
     [Fact]
     public void TheHomeSceneStartsThePlatformAndAnalyticsOnceAndTheLifeCycleHooksReport()
     {
-        // A fresh process: nothing started yet, nothing sent.
+        // A fresh process: nothing started yet.
         typeof(GameInitManager).GetField("isInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         UMengSDKManager.isInit = false;
         SolvoRioManager.isInit = false;
-        Umeng.Analytics.sent.Clear();
         UnityHost.RegisterScene("home", () => HomeScene.Build());
         Kit.Make<UmengAndroidLifeCycleCallBack>("UmengLifeCycle");
         SceneManager.LoadScene("home");

@@ -10,8 +10,6 @@ public class Level8Tests : GameTest
 
     public Level8Tests()
     {
-        // The player comes from the home menu, which clears the count of shown panels.
-        UIPanelBase.ResetTotalShowCount();
         manager = Level8Scene.Load();
     }
 

@@ -12,8 +12,6 @@ public static class Stage2Scene
     /// <summary>The stage with a UI root and a menu of six empty hearts, as stage 2 starts.</summary>
     public static HorizontalMenu Stage()
     {
-        UIPanelBase.ResetTotalShowCount();
-        Umeng.Analytics.sent.Clear();
         Kit.Make<UIManager>("UI");
         HorizontalMenu menu = Kit.Make<HorizontalMenu>("menu", m =>
         {

@@ -11,7 +11,6 @@ public static class Stage3Scene
 {
     public static HorizontalMenu Build()
     {
-        UIPanelBase.ResetTotalShowCount();
         Kit.Make<UIManager>("UI");
         HorizontalMenu menu = Kit.Make<HorizontalMenu>("menu", m =>
         {

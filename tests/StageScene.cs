@@ -18,7 +18,6 @@ public static class StageScene
     /// <summary>Registers the scene, the start and end popups, and stage id's player and content.</summary>
     public static ItemGroup Register(int id, PopupType type, params EnumPopupUI[] groupUI)
     {
-        UIPanelBase.ResetTotalShowCount();
         UnityHost.RegisterScene("HorizontalScene", Build);
         Kit.Prefab<UI_Start>("popup/StartPopup", p => Tween(p.transform, "Image", 0.5f).gameObject.SetActive(false));
         Kit.Prefab<UI_End>("popup/EndPopup", p =>

@@ -178,7 +178,8 @@ namespace UnityEngine
         /// <summary>As in Unity, the object itself is searched even when inactive; inactive children only with includeInactive.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            T[] all = !destroyed && GetComponents<T>().Length > 0 ? GetComponents<T>() : GetComponentsInChildren<T>(includeInactive);
+            T[] own = destroyed ? new T[0] : GetComponents<T>();
+            T[] all = own.Length > 0 ? own : GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
 
