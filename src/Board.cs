@@ -150,8 +150,7 @@ public class Board : MonoBehaviour,IListener
     public void Update()
     {
 
-        // Immediate cards show only when the state is exactly NORMAL, so any added flag such as
-        // PLAYER_STOP holds them back.
+        // Immediate cards show only while the state is PLAYER_RUN; PLAYER_STOP holds them back.
         if (gameState == GAME_STATE.PLAYER_RUN && immediatelyCardStack.Count > 0)
         {
             immeTimer += Time.deltaTime;

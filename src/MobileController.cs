@@ -144,11 +144,19 @@ public class MobileController : MonoBehaviour,IListener
 
     public void OnEvent(EVENT_TYPE eventType, Component sender, UnityEngine.Object param = null)
     {
-        // Other event types return here; this event gets no further handling.
+        // Other event types return here.
         if (eventType != EVENT_TYPE.HINT_COUNT_CHANGE)
         {
             return;
         }
+        // The posted value is the category's count. Counts and badges go chat, money, todo, self,
+        // photo; a badge shows while its count is above 0.
+        Event_HINT_COUNT_CHANGE_Struct hint = (Event_HINT_COUNT_CHANGE_Struct)param;
+        int index = new List<HintCategory>() { HintCategory.Chat, HintCategory.Money, HintCategory.TODO, HintCategory.Self, HintCategory.Photo }.IndexOf(hint.category);
+        GameObject hintGo = new List<GameObject>() { chatHintGo, moneyHintGo, todoHintGo, selfHintGo, photoHintGo }[index];
+        hintCountList[index] = hint.value;
+        hintGo.GetComponentInChildren<Text>().text = hint.value.ToString();
+        hintGo.SetActive(hint.value > 0);
     }
 
 

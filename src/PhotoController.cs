@@ -32,6 +32,7 @@ public class PhotoController : MonoBehaviour, IListener {
 		{
 			PhotoStruct targetStruct = allPhotoList.Find (x => x.index == _index);
 			existPhotoList.Add (targetStruct);
+			CalcHintNum ();
 			EventManager.Instance.PostNotification (EVENT_TYPE.PHOTO_CHANGE, this);
 		}
 

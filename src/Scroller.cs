@@ -78,7 +78,7 @@ public class Scroller : MonoBehaviour,IListener
 	// Update is called once per frame
 	void Update ()
     {
-        // Scrolling pauses whenever an existing scene or group manager is not RUNNING; an absent
+        // Scrolling pauses whenever an existing scene or group manager is not PLAYER_RUN; an absent
         // manager does not block it.
         if (null != HorizontalSceneManager.instance && GAME_STATE.PLAYER_RUN != HorizontalSceneManager.instance.gameState)
         {

@@ -38,8 +38,7 @@ public class UI_SoulSperate : UIPanelBase
 
     public override void Close()
     {
-        // There is no isClosed guard here, unlike the other panels, so each Close call runs
-        // base.Close again.
+        // base.Close ignores a second call; only the Destroy repeats.
         base.Close();
         if (null != tranRoot)
         {

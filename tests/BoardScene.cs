@@ -40,6 +40,8 @@ public static class BoardScene
         {
             m.homeBtnList.Add(Kit.Add<Button>(m.transform, "back"));
             m.selfHintGo.AddComponent<Text>();
+            m.todoHintGo.AddComponent<Text>();
+            m.photoHintGo.AddComponent<Text>();
             Page<ChatChoosePersonUI>(m.chatGo, c =>
             {
                 c.contantBtnList.AddRange(Buttons(c.transform, "contacts/", 3));

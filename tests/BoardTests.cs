@@ -182,10 +182,24 @@ public class BoardTests : GameTest
         Assert.Contains("情绪状态 下降", BoardScene.Infos(board));
     }
 
-    /// <summary>M2: the phone's home buttons open each page and back returns home.</summary>
+    /// <summary>M2: the phone's home buttons open each page and back returns home; the home badges show the posted counts.</summary>
     [Fact]
     public void ThePhoneMenuOpensEachPageAndGoesBackHome()
     {
+        Assert.False(phone.todoHintGo.activeSelf);
+        Answer("出门", "看电影", "回家", "好吧");
+        Kit.Run(1f);
+        Answer("好");
+        Assert.True(phone.selfHintGo.activeSelf);
+        Plan("跑步");
+        Assert.Equal("2", phone.todoHintGo.GetComponent<Text>().text);
+        Assert.True(phone.todoHintGo.activeSelf);
+        board.myPhotoController.AddImageToMobile(1);
+        Assert.Equal("1", phone.photoHintGo.GetComponent<Text>().text);
+        Assert.True(phone.photoHintGo.activeSelf);
+        Kit.Click(phone, "selfBtn");
+        Assert.False(phone.selfHintGo.activeSelf);
+        Assert.Equal(new[] { 0, 0, 2, 0, 1 }, phone.hintCountList);
         foreach (string page in new[] { "ChatBtn", "MoneyBtn", "todoBtn", "selfBtn", "settingBtn", "helpBtn", "photoBtn" })
         {
             Kit.Click(phone, page);
@@ -193,6 +207,9 @@ public class BoardTests : GameTest
             Kit.Click(phone, "back");
             Assert.True(phone.homeGo.activeSelf);
         }
+        Kit.Click(phone, "photoBtn");
+        Kit.Run(0.1f);
+        Assert.False(phone.photoHintGo.activeSelf);
         Kit.Click(phone, "MoneyBtn");
         Assert.True(phone.moneyGo.activeSelf);
         Assert.False(phone.chatGo.activeSelf);
