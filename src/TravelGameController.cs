@@ -445,6 +445,7 @@ public class TravelGameController : MonoBehaviour
     public GameObject goTips;
     public float tipsTime;
     private Text txtTips;
+    private int nTipsIndex;
 
     [Header("切换背景特效")]
     public GameObject goChangeSceneEffect;
@@ -667,7 +668,7 @@ public class TravelGameController : MonoBehaviour
 
     /// <summary>
     /// Two timers share fTmpTime: the day tick while time is flying, and the letter-opening
-    /// animation. Each one sets it back to 0 when it fires or finishes.
+    /// animation. Each one sets it back to 0 when it starts, fires or finishes.
     /// </summary>
     void Update()
     {
@@ -1408,6 +1409,7 @@ public class TravelGameController : MonoBehaviour
     {
         isLetterPlayingAnimation = true;
         isCanDragLetter = false;
+        fTmpTime = 0f;
         if (null != animatorLetter)
             animatorLetter.enabled = true;
         if (null != animatorLetterHead)
@@ -2139,8 +2141,11 @@ public class TravelGameController : MonoBehaviour
             AudioManager.Instance.PlayUISound(AudioConfig.showTips, 0.5f);
         txtTips.text = strContent;
         goTips.SetActive(true);
+        int nIndex = ++nTipsIndex;
         yield return new WaitForSeconds(tipsTime);
-        goTips.SetActive(false);
+        // A later tip keeps the panel for its own full time.
+        if (nIndex == nTipsIndex)
+            goTips.SetActive(false);
     }
 
     /// <summary>
@@ -2227,10 +2232,16 @@ public class TravelGameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Releases the lists built the first time the music and shop panels opened.
+    /// Releases the lists built the first time the music and shop panels opened, and the static
+    /// hooks that Start pointed at this controller.
     /// </summary>
     void OnDestroy()
     {
+        Goods.targetChecker = null;
+        Goods.onClickGoods = null;
+        Picture.targetChecker = null;
+        Picture.onDragChecker = null;
+        Picture.onClickChecker = null;
         if (null != lstMusic)
         {
             lstMusic.Clear();

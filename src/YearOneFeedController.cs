@@ -155,9 +155,8 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		this.EatValue = this.EatValue;
 		this.CleanValue = this.CleanValue;
 		this.MoodValue = this.MoodValue;
-		// This re-enables the buttons straight away, even in month 6 while the entrance animation
-		// is still running.
-		this.BtnSetActive(true);
+		// In month 6 the buttons stay locked until WaitUntilIdle sees the entrance end.
+		this.BtnSetActive(this.grandFather.month != 6);
 	}
 
 	private void Start()

@@ -95,7 +95,7 @@ public class YearOneJulyController : UnityEngine.MonoBehaviour
 		this.ReturnToBase(false);
 		// For example, attack 10 and health 30 give a score of 80.
 		this.score = this.Attack * 5 + this.Blood;
-		this.scoreText.text = this.score.ToString();
+		this.scoreText.text = ((YearOneJulyController.maxShowValue < this.score) ? YearOneJulyController.maxShowValue : this.score).ToString();
 	}
 
 	private void OnEnable()

@@ -149,6 +149,7 @@ public class YearOnePetingGameController : MonoBehaviour {
         // This waits the same 1.5 s as the quit message, so the message shows before the game
         // hides.
         yield return new WaitForSeconds (1.5f);
+        yearOneGetEggGo.SetActive (false);
         yearOneEggGo.SetActive (false);
         yearOneBabyGo.SetActive (false);
         yearOneGirlGo.SetActive (false);

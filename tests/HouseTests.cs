@@ -196,6 +196,10 @@ public class HouseTests : GameTest
         Quit(h);
         Assert.Equal("4月30日", h.monthText.text);
         Assert.Equal(AudioPath.bgLevel4, Music());
+        Tap(h.bedBtn);
+        Tap(h.deskBtn, 0.1f);
+        Tap(h.deskOperateUIList[0], 0.1f);
+        Assert.True(On(h, "startPageGo") && !On(h, "yearOneGetEggGo"));
     }
 
     [Fact]
@@ -242,7 +246,9 @@ public class HouseTests : GameTest
         Assert.Equal("showup", f.myAnimator.currentState);
         Assert.Equal("160", f.moneyText.text);
         Assert.Equal("○○○", f.eatValueText.text);
+        Assert.False(f.eatBtn.interactable);
         f.myAnimator.Play("stand");
+        Kit.Run(0.5f);
         Tap(f.eatBtn, 0.1f);
         Assert.True(f.eatDetailGo.activeSelf && !f.cleanBtn.gameObject.activeSelf);
         for (int i = 0; i < 3; i++)
@@ -360,6 +366,7 @@ public class HouseTests : GameTest
         Start(h);
         YearOneFeedController f = Game<YearOneFeedController>(h, "yearOneBabyGo");
         f.myAnimator.Play("stand");
+        Kit.Run(0.5f);
         Tap(f.eatBtn, 0.1f);
         for (int i = 0; i < 4; i++)
         {
