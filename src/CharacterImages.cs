@@ -26,15 +26,15 @@ public class CharacterImages : MonoBehaviour
     // GET/SET
     public int MaxPhase { get {return maxPhase;}}
     /// <summary>
-    /// The setter silently ignores values outside 1..maxPhase, so 0 and anything above maxPhase
-    /// leave the phase unchanged.
+    /// The setter silently ignores values outside 0..maxPhase, so anything above maxPhase leaves
+    /// the phase unchanged.
     /// </summary>
     public int CurrentPhase
     {
         get {return currentPhase;}
         set
         {
-            if (value > 0 && value <= maxPhase)
+            if (value >= 0 && value <= maxPhase)
             {
                 currentPhase = value;
             }

@@ -42,7 +42,7 @@ public sealed class CharacterImagesController
 
         if (CheckValid(go))
         {
-            images.DoCoroutine(WaitAnimStop(statename));
+            images.DoCoroutine(WaitAnimStop(statename, anim, images));
         }
         else
         {
@@ -79,8 +79,8 @@ public sealed class CharacterImagesController
     }
 
     /// <summary>
-    /// Besides validating, this caches the Animator and CharacterImages of go for use by the caller
-    /// and any coroutine it starts.
+    /// Besides validating, this caches the Animator and CharacterImages of go for use by the caller,
+    /// which hands them to any coroutine it starts.
     /// </summary>
     private bool CheckValid(GameObject go)
     {
@@ -115,9 +115,10 @@ public sealed class CharacterImagesController
 
     /// <summary>
     /// The state is played, then its progress is checked one frame later. Until the state reaches
-    /// 90% of its length, a new instance of this coroutine is started on the next frame.
+    /// 90% of its length, a new instance of this coroutine is started on the next frame. It keeps
+    /// its own Animator and CharacterImages, as a later call may cache another object's.
     /// </summary>
-    private IEnumerator WaitAnimStop(string statename)
+    private IEnumerator WaitAnimStop(string statename, Animator anim, CharacterImages images)
     {
         anim.Play(statename, 0);
         Debug.Log("Coroutine starts.");
@@ -132,7 +133,7 @@ public sealed class CharacterImagesController
         }
         else
         {
-            images.DoCoroutine(WaitAnimStop(statename));
+            images.DoCoroutine(WaitAnimStop(statename, anim, images));
         }
     }
 }

@@ -143,8 +143,9 @@ public class ChoosePopup : UIPopupBase
 
     public IEnumerator WaitAndDestroy()
     {
-        // Hidden at once so the 0.2 second wait before Close is invisible.
-        this.gameObject.SetActive(false);
+        // Hidden at once so the 0.2 second wait before Close is invisible; shrunk, not
+        // deactivated, as an inactive popup runs neither this wait nor Close's.
+        this.transform.localScale = Vector3.zero;
         yield return new WaitForSeconds(0.2f);
         Close();
     }

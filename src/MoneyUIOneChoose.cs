@@ -33,8 +33,9 @@ public class MoneyUIOneChoose : MonoBehaviour, IListener
         for(int i = 0; i < chooseBtnList.Count; i ++)
         {
             int tmp = i;
-            // Listeners are added on every Init; since MoneyUI calls Init on each enable, clicks
-            // can fire BtnClick more than once.
+            // MoneyUI calls Init on each enable, so the old listener is removed before the new one
+            // is added.
+            chooseBtnList[tmp].onClick.RemoveAllListeners();
             chooseBtnList[tmp].onClick.AddListener(() => BtnClick(tmp));
         }
 

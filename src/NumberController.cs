@@ -523,6 +523,11 @@ public class NumberController : UIPopupBase,IListener {
     public void ClickNextQuestion(string hintStr="")
     {
         print("next click ");
+        // A press during the pause of a question change or the end is ignored.
+        if (isPause)
+        {
+            return;
+        }
         if (CurrentQuestion < maxQuestion)
         {
             CurrentQuestion++;

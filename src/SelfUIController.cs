@@ -47,6 +47,7 @@ public class SelfUIController : MonoBehaviour, IListener {
         tagBtnList.ForEach(x =>
         {
             x.gameObject.SetActive(false);
+            x.onClick.RemoveAllListeners();
         });
         var tmpTagList = this.myBoard.myTagController.myTagList;
         var i = 0;
@@ -59,8 +60,7 @@ public class SelfUIController : MonoBehaviour, IListener {
                 this.tagBtnList[i].gameObject.SetActive(true);
                 // Copies the loop index so each closure keeps its own tag.
                 int tmp = j;
-                // Listeners are added on each Init without removal, so repeated refreshes stack
-                // extra calls on the same button.
+                // Init removed the button's old listener above, so one click shows one tag.
                 this.tagBtnList[i].onClick.AddListener(() => { this.tagBtnClick(tmpTagList[tmp]); });
                 i++;
             }

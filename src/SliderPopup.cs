@@ -221,9 +221,14 @@ public class SliderPopup : UIPopupBase,IListener {
     }
 
     /// <summary>
-    /// Closing early applies the "break" effects instead of the "end" effects.
+    /// Closing early applies the "break" effects instead of the "end" effects, once; isEnd keeps
+    /// them off an ended popup and the end off a closed one.
     /// </summary>
     public void myClose(){
+        if(isEnd){
+            return;
+        }
+        isEnd = true;
         foreach(var x in breakEffect){
             ProcessEffect(x, true);
         }

@@ -96,6 +96,10 @@ public class BoardTests : GameTest
         Kit.Run(1f);
         Assert.Equal(new[] { "期末考试到了。" }, BoardScene.Cards(board));
         Assert.Empty(board.timeImmeCardStack);
+        ChoosePopup exam = BoardScene.Open(board)[0].GetComponent<ChoosePopup>();
+        exam.StartCoroutine(exam.WaitAndDestroy());
+        Kit.Run(0.4f);
+        Assert.True(exam == null);
     }
 
     /// <summary>M1: a roll card rolls its die and applies the answer that holds the face shown.</summary>
@@ -174,6 +178,8 @@ public class BoardTests : GameTest
         Kit.Click(quiz.finishBtn);
         Assert.True(quiz.hintGo.activeSelf);
         Assert.Equal(hint, quiz.hintGo.GetComponentInChildren<Text>().text);
+        Assert.Equal("2 / 5", quiz.numQuestionText.text);
+        Kit.Click(quiz.nextBtn);
         Assert.Equal("2 / 5", quiz.numQuestionText.text);
         Kit.Run(0.6f);
         Kit.Click(quiz.endBtn);

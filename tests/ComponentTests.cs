@@ -44,10 +44,15 @@ public class ComponentTests : GameTest
         Assert.Same(phases[1], anim.runtimeAnimatorController);
         Assert.Equal("showup", anim.currentState);
         images.ChangeToNextPhase(girl, "showup");
+        images.ComeOnStage(new GameObject("boy"), "showup");
         Kit.Run(0.3f);
         Assert.Same(phases[1], anim.runtimeAnimatorController);
         Kit.Run(0.3f);
         Assert.Same(phases[2], anim.runtimeAnimatorController);
+        AnimatorOverrideController first = new AnimatorOverrideController();
+        girl.GetComponent<CharacterImages>().Characters[0].anims.Add(first);
+        images.InitImage(girl, 0);
+        Assert.Same(first, anim.runtimeAnimatorController);
     }
 
     [Fact]

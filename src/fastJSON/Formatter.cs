@@ -5,9 +5,10 @@ namespace fastJSON
     internal static class Formatter
     {
         /// <summary>
-        /// Static and overwritten by every PrettyPrint call, so AppendIndent uses whatever spaces
-        /// were passed last.
+        /// Kept per thread and set by every PrettyPrint call, so AppendIndent uses the spaces passed
+        /// to the call running on its thread.
         /// </summary>
+        [System.ThreadStatic]
         static string _indent = "   ";
         public static void AppendIndent(StringBuilder sb, int count)
         {
