@@ -128,8 +128,8 @@ public class HorizontalMenu : MonoBehaviour {
 			txtYear.text = (totalYear - nSceneID).ToString();
 		}
 
-		// Scene 3 starts with three hearts already shown and the heart bar set to its three-heart
-		// width; other scenes start with none.
+		// Scene 3 starts with three hearts already shown; other scenes start with none. Either way
+		// the heart bar is set to its width for three hearts or fewer.
 		if (nSceneID == 3) {
 			nAchieveTime = 3;
 			for (int i = 0; i < lstRedHeart.Count; i++) {
@@ -146,6 +146,8 @@ public class HorizontalMenu : MonoBehaviour {
 			for (int i = 0; i < lstRedHeart.Count; i++) {
 				lstRedHeart[i].localScale = Vector3.zero;
 			}
+			recttranMiddle.sizeDelta = new Vector2(120, 55);
+			recttranRight.anchoredPosition = new Vector2(-210f, 322f);
 		}
 	}
 

@@ -78,7 +78,8 @@ public class HorizontalSceneManager : MonoBehaviour {
 
 		if ( null != horizontal ) {
 			// Each layer is rebuilt from prefabs named by layer and scene ID; a missing prefab
-			// leaves that layer empty, and the old object stays referenced after Destroy.
+			// leaves that layer empty, and the old object stays referenced after Destroy (all but
+			// the camera point, which the menu reads below).
 			horizontal.ResetPosition();
 			if ( null != goFarthest ) {
 				Destroy( goFarthest );
@@ -97,6 +98,7 @@ public class HorizontalSceneManager : MonoBehaviour {
 			}
 			if ( null != goContentPosition ) {
 				Destroy( goContentPosition );
+				goContentPosition = null;
 			}
 			if ( null != goSky ) {
 				Destroy( goSky );

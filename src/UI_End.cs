@@ -117,10 +117,16 @@ public class UI_End : UIPanelBase
             tranSuccess = tranRoot.Find("success");
             tranFail = tranRoot.Find("fail");
             tranEnd = tranRoot.Find("end");
+            // A panel shown again starts over: its end page hidden and its end tween not yet done.
+            tranEnd.gameObject.SetActive(false);
+            isCompleted = false;
+            fTempTime = 0;
             Transform tranImg = tranEnd.Find("Image");
             DG.Tweening.DOTweenAnimation dt = tranImg.GetComponent<DG.Tweening.DOTweenAnimation>();
+            UIEventListener.GetListener(tranImg.gameObject).onPointerClick -= OnClickBackground;
             UIEventListener.GetListener(tranImg.gameObject).onPointerClick += OnClickBackground;
             tranAnim = tranEnd.Find("anim");
+            tranAnim.gameObject.SetActive(false);
             // hasOnComplete must be set or the DOTweenAnimation will not invoke the listener added
             // next.
             dt.hasOnComplete = true;
@@ -133,12 +139,17 @@ public class UI_End : UIPanelBase
             {
                 tranFail.gameObject.SetActive(true);
             }
+            // Listeners from an earlier Show are taken off first, so each tap runs its handler once.
             //成功界面
+            tranSuccess.Find("home").GetComponent<Button>().onClick.RemoveAllListeners();
             tranSuccess.Find("home").GetComponent<Button>().onClick.AddListener(OnClickHome);
+            tranSuccess.Find("next").GetComponent<Button>().onClick.RemoveAllListeners();
             tranSuccess.Find("next").GetComponent<Button>().onClick.AddListener(OnClickNext);
             tranSuccess.Find("Image/Text").GetComponent<Text>().text = string.IsNullOrEmpty(successTips) ? "成功" : successTips;
             //失败界面
+            tranFail.Find("home").GetComponent<Button>().onClick.RemoveAllListeners();
             tranFail.Find("home").GetComponent<Button>().onClick.AddListener(OnClickHome);
+            tranFail.Find("restart").GetComponent<Button>().onClick.RemoveAllListeners();
             tranFail.Find("restart").GetComponent<Button>().onClick.AddListener(OnClickRestart);
             tranFail.Find("tips").GetComponent<Text>().text = string.IsNullOrEmpty(failTips) ? string.Empty : failTips;
 

@@ -89,10 +89,13 @@ public class UI_Lineup : UIPanelBase
 			tranGirlTalk.gameObject.SetActive(false);
 			return;
 		}
+		// Once one speaker's lines are used up, the other speaks on to the end of theirs.
+		if (isBoyTalkNow ? boyTalk.Count <= nBoyTalkCount : girlTalk.Count <= nGirlTalkCount)
+		{
+			isBoyTalkNow = !isBoyTalkNow;
+		}
 		if (isBoyTalkNow)
 		{
-			// If one list is longer, the turns keep alternating, and reading past the shorter list
-			// throws out of range.
 			txtBoy.text = boyTalk[nBoyTalkCount];
 			tranBoyTalk.gameObject.SetActive(true);
 			tranGirlTalk.gameObject.SetActive(false);

@@ -97,6 +97,8 @@ public class UI_Movie : UIPanelBase
             tranFinish = root.Find("finish");
             // Needs a "cd" child with an Image, or this throws and the caller's catch logs it.
             imgCD = root.Find("cd").GetComponent<Image>();
+            // A button set up again drops the listener of its earlier MovieButton.
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(OnClick);
         }
 
@@ -228,8 +230,9 @@ public class UI_Movie : UIPanelBase
     public override void Show()
     {
         base.Show();
-        // Order is only judged from here on, so a Show starts a fresh perfect run.
+        // Order is only judged from here on, so a Show starts a fresh perfect run, not yet finished.
         isPerfect = true;
+        isFinish = false;
 
         Init();
     }
@@ -265,8 +268,7 @@ public class UI_Movie : UIPanelBase
             }
 
             nMinIndex = -1;
-            // A new list replaces the old buttons; listeners added to earlier Button components
-            // stay on them.
+            // A new list replaces the old buttons.
             lstBtn = new List<MovieButton>();
             for (int i = 0; i < btnCount; ++i)
             {

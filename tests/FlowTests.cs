@@ -195,6 +195,28 @@ public class FlowTests : GameTest
         Assert.True(end.transform.Find("end").gameObject.activeSelf);
     }
 
+    [Fact]
+    public void AnEndKeptAndShownAgainRunsNextOnceAndWaitsForItsNewEndTween()
+    {
+        int calls = 0;
+        UI_End end = End(true);
+        UI_End.RefreshNextScene(GameScene.SceneType.Horizontal, "HorizontalScene", 3, false);
+        Kit.Click(end, "success/next");
+        Kit.Run(3.1f);
+        Assert.Equal(3, HorizontalSceneManager.instance.curSceneID);
+        UI_End.RefreshNextScene(GameScene.SceneType.Horizontal, "HorizontalScene", 4, false, true, null, null, () => calls++);
+        end.Show();
+        Kit.Click(end, "success/next");
+        Assert.Equal(1, calls);
+        Assert.False(end.transform.Find("end").gameObject.activeSelf);
+        Kit.Click(end, "success/next");
+        Kit.Click(end, "end/Image");
+        Assert.Equal(3, HorizontalSceneManager.instance.curSceneID);
+        Kit.Run(1.1f);
+        Kit.Click(end, "end/Image");
+        Assert.Equal(4, HorizontalSceneManager.instance.curSceneID);
+    }
+
     [Theory]
     [InlineData("fail/restart", "HorizontalScene", 2)]
     [InlineData("fail/home", "home", 1)]

@@ -414,7 +414,7 @@ public class Level8Tests : GameTest
     [Fact]
     public void F8_LineupTheQueueMovesUpWhileTheyTalkAndTheLastToFinishCloses()
     {
-        LineupController queue = Queue(3, 1f, new List<string> { "boy1", "boy2" }, new List<string> { "girl1" });
+        LineupController queue = Queue(3, 1f, new List<string> { "boy1", "boy2", "boy3" }, new List<string> { "girl1" });
         List<Transform> people = new List<Transform>(queue.spriteGroup);
         Level8Scene.Touch(queue);
         Kit.Run(1.1f);
@@ -433,6 +433,9 @@ public class Level8Tests : GameTest
         Kit.Run(3f);
         Kit.Click(panel, "bg");
         Assert.Equal("boy2", panel.transform.Find("boytalk/Text").GetComponent<Text>().text);
+        Kit.Run(3f);
+        Kit.Click(panel, "bg");
+        Assert.Equal("boy3", panel.transform.Find("boytalk/Text").GetComponent<Text>().text);
         Kit.Run(0.7f);
         Assert.True(panel == null);
         Assert.Equal(GAME_STATE.PLAYER_RUN, manager.gameState);

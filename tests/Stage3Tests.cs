@@ -88,6 +88,34 @@ public class Stage3Tests : GameTest
         Assert.Equal(hearts, Stage3Scene.Hearts(menu));
     }
 
+    /// <summary>D2 at the last heart: films played out of order hide the panel; shown again and played, it ends again.</summary>
+    [Fact]
+    public void AMovieHiddenAtTheLastHeartAndShownAgainEndsAgain()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            HorizontalSceneManager.instance.RefreshMenuHeart(false);
+            Kit.Run(1f);
+        }
+        Stage3Scene.Movie();
+        UI_Movie movie = Stage3Scene.Open<UI_Movie>(EnumPopupUI.UI_Movie);
+        void Play(string grid)
+        {
+            for (int i = 4; i >= 1; i--)
+            {
+                Tap(movie, grid + "/Button_" + i);
+            }
+            Kit.Run(4f);
+        }
+        Play("grid1");
+        Play("grid2");
+        Assert.False(movie.gameObject.activeSelf);
+        movie.gameObject.SetActive(true);
+        movie.Show();
+        Play("grid2");
+        Assert.False(movie.gameObject.activeSelf);
+    }
+
     /// <summary>
     /// D3: the slider switches pictures at its thresholds and ends at its end; rushing it in less
     /// than perfectTime costs a heart (the reduceheart event says "True" then, as for every panel).
