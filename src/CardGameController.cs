@@ -740,7 +740,7 @@ public class CardGameController : MonoBehaviour, ICardListener
 
     public void RefreshIdle(bool isIdle)
     {
-        isHaveIdleCard = true;
+        isHaveIdleCard = isIdle;
     }
 
     public bool CheckOperateCardMaximum(Card card)
@@ -958,7 +958,7 @@ public class CardGameController : MonoBehaviour, ICardListener
     }
 
     /// <summary>
-    /// Levels 1 and 2 swap in their own maxima and thresholds. Any other level keeps the values set
+    /// Levels 2 and 3 swap in their own maxima and thresholds. Any other level keeps the values set
     /// in the inspector.
     /// </summary>
     private void SwitchDifficultyLevel(int nLevel)
@@ -979,7 +979,7 @@ public class CardGameController : MonoBehaviour, ICardListener
             fearMaxTex.text = maxFear.ToString();
             angryMaxTex.text = maxAngry.ToString();
         }
-        else if (nLevel == 1)
+        else if (nLevel == 3)
         {
             maxDepression = maxDepressionDiff3;
             depressionThresholdLevel1 = depressionThresholdDiff3Level1;

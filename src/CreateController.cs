@@ -437,8 +437,8 @@ public class CreateController : MonoBehaviour, ICreateListener
         //qi
         if (this.currentPart == 0)
         {
-            // Parts 0 and 1 are judged only on their own rank, at least 1; parts 2 and 3 need
-            // every part so far at rank 2 and 3.
+            // Parts 0 and 1 are judged only on their own rank, at least 1 (C) and 2 (B); parts 2
+            // and 3 need every part so far at rank 2 and 3.
             if (myNovelPartList[0].Rank < 1)
             {
                 isFail = true;
@@ -455,7 +455,7 @@ public class CreateController : MonoBehaviour, ICreateListener
         //cheng transform
         if (this.currentPart == 1)
         {
-            if (myNovelPartList[1].Rank < 1)
+            if (myNovelPartList[1].Rank < 2)
             {
                 isFail = true;
                 retText += "\n 品质未达到";

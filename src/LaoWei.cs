@@ -70,10 +70,12 @@ public class LaoWei : WorkCard
     public override void ButtonTwoClicked()
     {
         base.ButtonTwoClicked();
-        // The returned card is chosen by whoever handles this event. This help posts no day cost.
+        // The returned card is chosen by whoever handles this event.
         WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.ADD_CARD_FROM_CEMETERY, this, null);
         var textPara = new ModifyValuePara("从墓地中重新获得1张卡。\n（只要每次都预约了，我都能安排好工作后跟你聊聊。）");
         WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.MODIFY_VALUE, this, textPara);
+        var subDayPara = new ModifyValuePara(Work_Value_Type.Day, -1);
+        WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.MODIFY_VALUE, this, subDayPara);
         // Raises the friendship needed for the next help; past maxStar the card counts as used up.
         ++seekHelpNeedStar;
         RemoveCard();

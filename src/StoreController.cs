@@ -29,6 +29,10 @@ public class StoreController : BaseCreateCard
     /// </summary>
     public int reloadCardNum; 
 
+    /// <summary>
+    /// Counts the fills started; a fill still waiting when a later one starts leaves the slots to it.
+    /// </summary>
+    private int reloadCount;
     
 
     public override void Start()
@@ -87,11 +91,18 @@ public class StoreController : BaseCreateCard
         //清空集合
         readyToBuyList = new List<GameObject>{};
         buyCardPriceList.Clear();
+        // The buy buttons come back with the new cards.
+        buyBtnList.ForEach(x => x.gameObject.SetActive(false));
     }
 
     private IEnumerator WaitAndReload() 
     {
+        int tmpCount = ++reloadCount;
         yield return new WaitForSeconds(0.4f);
+        if (tmpCount != reloadCount)
+        {
+            yield break;
+        }
         for (int i = 0; i < reloadCardNum; i++)
         {
             int index = i;

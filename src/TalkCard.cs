@@ -24,7 +24,7 @@ public class TalkCard : WorkCard
         nameList = new List<string>();
         indexOne = -1;
         indexTwo = -1;
-        descAttr = " /n 消耗1天, 加入该人物卡到卡组";
+        descAttr = " \n 消耗1天, 加入该人物卡到卡组";
     }
 
     public void OnEnable()

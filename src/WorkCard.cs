@@ -59,9 +59,8 @@ public class WorkCard : MonoBehaviour, IWorkListener
         get { return star; }
         set
         {
-            // Checks the current star rather than the new value, so a value above maxStar is still
-            // stored once.
-            if (star > maxStar)
+            // A value above maxStar is dropped.
+            if (value > maxStar)
                 return;
             star = value;
             // Only switches icons on. Lowering the star leaves the higher icons lit, and starGo

@@ -90,6 +90,8 @@ public class Xiaoming : WorkCard
         WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.DEL_CARD, this);
         ModifyValuePara modifyValuePara1 = new ModifyValuePara("放弃1张卡牌。\n（每次都必须走流程预约，知道吧？）");
         WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.MODIFY_VALUE, this, modifyValuePara1);
+        ModifyValuePara _modifyValuePara = new ModifyValuePara(Work_Value_Type.Day, -1);
+        WorkEventManager.Instance.PostNotification(WORK_EVENT_TYPE.MODIFY_VALUE, this, _modifyValuePara);
         // Raises the star needed for the next help; past maxStar the card shows its finished text.
         seekHelpNeedStar = seekHelpNeedStar + 1;
 

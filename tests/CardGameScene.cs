@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The "cardGame" scene's part: the pause menu, the card event manager and the controller with its
-/// meters (max 10 at level 3, 8 at level 2, 6 at level 1), day digits, running slot, phone, delete
+/// meters (max 10 at level 1, 8 at level 2, 6 at level 3), day digits, running slot, phone, delete
 /// mask, pick panel, idle card and end popup. A test adds its cards through the setup it registers.
 /// </summary>
 public static class CardGameScene

@@ -65,9 +65,9 @@ public class CardGameTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, "6")]
+    [InlineData(1, "10")]
     [InlineData(2, "8")]
-    [InlineData(3, "10")]
+    [InlineData(3, "6")]
     public void H1_TheIntroPlaysThenTheChosenDifficultySetsTheMaximaAndOpensThePhone(int level, string max)
     {
         CardGameController game = Load();

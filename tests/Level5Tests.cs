@@ -117,7 +117,7 @@ public class Level5Tests : GameTest
         Assert.True(On(Cell(w, 2), "add") && !On(Cell(w, 1), "add"));
         Kit.Click(Cell(w, 2), "add");
         Assert.False(w.cardGroupView.activeSelf);
-        Assert.Equal("9", w.dayText.text);
+        Assert.Equal("8", w.dayText.text);
         Assert.Equal("1", w.cardFather.cardStackNumText.text);
 
         Kit.Click(w.unusedBtn);
@@ -125,7 +125,7 @@ public class Level5Tests : GameTest
         Kit.Click(Cell(w, 1));
         Assert.Equal("nightwork text", Text(w.cardGroupView.transform, "desc/1"));
         Kit.Click(w.cardGroupView.GetComponent<Button>());
-        Assert.Equal("9", w.dayText.text);
+        Assert.Equal("8", w.dayText.text);
         Kit.Click(w.operateCardFatherButton[w.operateCardFatherList.IndexOf(null)]);
         Choose("nightwork", 0);
         Kit.Click(w.usedBtn);
@@ -136,7 +136,7 @@ public class Level5Tests : GameTest
         Kit.Click(Cell(w, 1));
         Kit.Click(Cell(w, 1), "del");
         Assert.Equal("0", w.cardFather.cemeteryNumText.text);
-        Assert.Equal("6", w.dayText.text);
+        Assert.Equal("4", w.dayText.text);
         Assert.False(w.cardGroupView.activeSelf);
     }
 

@@ -56,14 +56,24 @@ public class NovelTests : GameTest
     }
 
     [Theory]
-    [InlineData(50, 5, "进度未完成\n 品质达到")]
-    [InlineData(100, 1, "进度完成\n 品质未达到")]
-    public void APartShortOfProgressOrRankFailsWithNoWayOn(int process, int quality, string text)
+    [InlineData(0, 50, 5, "进度未完成\n 品质达到")]
+    [InlineData(0, 100, 1, "进度完成\n 品质未达到")]
+    [InlineData(1, 100, 6, "进度完成\n 品质未达到")]
+    public void APartShortOfProgressOrRankFailsWithNoWayOn(int part, int process, int quality, string text)
     {
         CreateController c = NovelScene.Play(Write(process, quality), Gousi(29));
-        NovelScene.Tap<WriteCard>(c);
-        NovelScene.Tap<GousiCard>(c);
         GameOverCtrl result = c.gameOverGo.GetComponent<GameOverCtrl>();
+        for (int i = 0; i <= part; i++)
+        {
+            // Part 0 passes at rank C; part 1 asks for B.
+            if (i > 0)
+            {
+                Kit.Click(result.nextBtn);
+                Kit.Run(UnityHost.FrameTime);
+            }
+            NovelScene.Tap<WriteCard>(c);
+            NovelScene.Tap<GousiCard>(c);
+        }
         Assert.Equal(text, result.descText.text);
         Assert.False(result.nextBtn.gameObject.activeSelf);
     }
@@ -153,14 +163,16 @@ public class NovelTests : GameTest
         Assert.NotNull(dealt.GetComponent<PraticeCard>());
         Assert.Equal("4", store.priceTextList[0].text);
         Assert.Equal("2", Label(dealt.transform, "heart/heartText").text);
+        // A second reload within the 0.4 s deal still leaves one card a slot.
         Kit.Click(store.reloadBtn);
-        Assert.Equal("8", c.inspireText.text);
+        Kit.Click(store.reloadBtn);
+        Assert.Equal("6", c.inspireText.text);
         Kit.Run(0.5f);
         Assert.False(dealt != null);
         Assert.Equal(2, slot.childCount);
         Kit.Click(store.buyBtnList[1]);
         Kit.Run(UnityHost.FrameTime);
-        Assert.Equal("4", c.inspireText.text);
+        Assert.Equal("2", c.inspireText.text);
         Assert.False(store.buyBtnList[1].gameObject.activeSelf);
         Assert.Equal(1, store.cardFather.transform.GetChild(1).childCount);
         Kit.Click(store.closeBtn);
