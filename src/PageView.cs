@@ -43,7 +43,7 @@ public class PageView :MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragH
         var span = content.rect.width - rt.rect.width;
         for (int i = 0; i < rect.content.transform.childCount; i++)
         {
-            lstPosition.Add(rt.rect.width * i /span);
+            lstPosition.Add(0 < span ? rt.rect.width * i /span : 0);   //只有一页时不可滚动,停在0
         }
     }
 

@@ -126,13 +126,13 @@ public class UI_WaveToGirlAgain : UIPanelBase {
 		}else if (waveStatus == WaveStatus.Mask) {
 			fTempTime += Time.deltaTime;
 			// The mask step is timed by the tween's duration rather than a callback; with a
-			// duration of 1.5, the butterflies appear 1.5 seconds after the mask is shown,
-			// provided the tween starts when the mask is activated.
+			// duration of 1.5, the butterflies, shown with the mask, start their animation 1.5
+			// seconds later, provided the tween starts when the mask is activated.
 			if (fMaskTime <= fTempTime) {
 				fTempTime = 0;
 				waveStatus = WaveStatus.Butterfly;
 				if (null != animButterfly) {
-					animButterfly.gameObject.SetActive (true);
+					animButterfly.enabled = true;
 				}
 				if (null != tranMask) {
 					tranMask.gameObject.SetActive (false);

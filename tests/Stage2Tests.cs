@@ -97,7 +97,7 @@ public class Stage2Tests : GameTest
         {
             f.girlWaitWaveTime = f.bothWaveTime = f.girlDelayAnswerTime = f.finishStayTime = 0.5f;
             f.minigame = Game(f.transform);
-            Anim(f.transform, "butterfly", 1f);
+            Anim(f.transform, "butterfly", 1f).enabled = false;
             Tween(f.transform, "mask", 0.5f);
             Hidden(f, "boywave", "girlwave", "butterfly", "bubble1", "bubble2", "bubble3");
             Kit.Path(f.transform, "bg");
@@ -116,9 +116,10 @@ public class Stage2Tests : GameTest
         Kit.Run(0.5f);
         Assert.True(On(p, "bubble3"));
         Kit.Run(0.5f);
-        Assert.True(On(p, "mask") && On(p, "butterfly"));
+        Animator butterfly = p.transform.Find("butterfly").GetComponent<Animator>();
+        Assert.True(On(p, "mask") && On(p, "butterfly") && !butterfly.enabled);
         Kit.Run(0.6f);
-        Assert.False(On(p, "mask"));
+        Assert.True(!On(p, "mask") && butterfly.enabled);
         Kit.Run(1.7f);
         Assert.True(p == null);
     }
