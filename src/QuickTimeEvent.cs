@@ -252,6 +252,18 @@ public class QuickTimeEvent : MiniGameBase
 			return;
 		}
 
+		// Hits that expired through their cooldown leave the queue, so a miss cancels a hit still
+		// shown and an area hit again is queued again.
+		int nQueueCount = hitArea.Count;
+		for(int i = 0; i < nQueueCount; i++)
+		{
+			int id = hitArea.Dequeue();
+			if(true == lstArea[id].IsInHitStatus())
+			{
+				hitArea.Enqueue(id);
+			}
+		}
+
 		//检查击中
 		float fX = rectTranHandle.anchoredPosition.x;
 		bool isHit = false;

@@ -238,6 +238,8 @@ public class UI_PersuadeWriteFiction : UIPanelBase
         else if (PersuadeStatus.Agree == status) //同意
         {
             //隐藏同意的对白，显示黑屏
+            // One click ends the panel; later clicks are locked out until it closes.
+            isCanClick = false;
             tranBoyTalk5.gameObject.SetActive(false);
             tranBlack.gameObject.SetActive(true);
             // Restart rather than Play, because ids "1" and "2" already ran during the first

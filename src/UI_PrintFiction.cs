@@ -115,7 +115,7 @@ public class UI_PrintFiction : UIPanelBase
 
 
         // Stock sells only while inventory is positive; at most once per updateTime, it removes
-        // nReduceInventory from stock and adds it to sales.
+        // up to nReduceInventory from stock and adds it to sales.
         if (0 < nCurInventory)
         {
             fTmpTime += Time.deltaTime;
@@ -126,11 +126,13 @@ public class UI_PrintFiction : UIPanelBase
                 fTmpTime -= updateTime;
 
                 // nReduceInventory is 5% of stock at the last restock and stays fixed until the
-                // next one, so stock can go below zero; below 20 books it is 0 and nothing sells.
-                nCurInventory -= nReduceInventory;
+                // next one; the last tick sells only what is left. Below 20 books it is 0 and
+                // nothing sells.
+                int nSellValue = Mathf.Min(nReduceInventory, nCurInventory);
+                nCurInventory -= nSellValue;
                 txtInventory.text = nCurInventory.ToString();
 
-                nCurSales += nReduceInventory;
+                nCurSales += nSellValue;
 
                 int nTargetValue = TryGetTargetScale();
                 // A sale can pass only one target per tick, because the next target is checked on
