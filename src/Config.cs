@@ -1,146 +1,383 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Sound effect ids; each value is paired by name with a path in AudioPath, so a new sound needs an
-/// entry in both tables.
+/// Holds event keys and "popup/..." resource paths; every path method returns a fixed string.
 /// </summary>
-public static class AudioConfig
+public class Config : MonoBehaviour
 {
-    public static int buttonDefault = 0;
-    public static int buttonMobile = 1;
-    public static int showEnd = 2;
-    public static int showTips = 3;
-    public static int showBubble = 4;
-    public static int girlChat = 5;
-    /// <summary>
-    /// Ids are grouped by hundreds per area: common below 50, mini-game from 50, level 1 from 100,
-    /// level 2 from 200, level 3 from 300, level 4 from 400, level 5 from 500.
-    /// </summary>
-    public static int qteRight = 50;
-    /// <summary>
-    /// The id name is spelled qteWroing while its path field is qteWrong; lookups pairing the two
-    /// must use each spelling as it stands.
-    /// </summary>
-    public static int qteWroing = 51;
-    public static int cardBeginDrag = 100;
-    public static int cardEndDrag = 101;
-    public static int scenarioCardAppear = 102;
-    public static int dayCD = 103;
-    public static int cardTakeEffect = 104;
-    public static int debufGenerate = 105;
-    public static int bufGenerate = 106;
-    public static int debufDisappear = 107;
-    public static int wifiFixRight = 200;
-    public static int handin = 201;
-    public static int catchDoll = 300;
-    public static int cookFinish = 301;
-    public static int interviewFinish = 302;
-    public static int takePictures = 303;
-    public static int drinkFinish = 304;
-    public static int cat1 = 400;
-    public static int cat2 = 401;
-    public static int cat3 = 402;
-    public static int cat4 = 403;
-    public static int clickMouse = 404;
-    public static int openDoor = 405;
-    public static int egButton = 406;
-    public static int egHatch = 407;
-    public static int egHitCandyRight = 408;
-    public static int egHitCandyWrong = 409;
-    public static int egHitMonster = 410;
-    public static int egHitGirl = 411;
-    public static int egBattleSuccess = 412;
-    public static int egBattleFail = 413;
-    public static int egLotteryStart = 414;
-    public static int egGetEgg = 415;
-    public static int egEggAward = 416;
-    public static int startAnim = 417;
-    public static int buttonClick = 500;
-}
+	public const string qwe = "qwe";
+	public const string MONEY = "money";
+	public const string STACK = "stack";
+	/// <summary>
+	/// Keep these keys unique: they are compared as plain strings, so two equal values would be
+	/// read as the same key.
+	/// </summary>
+	public const string NEXT = "XXXXXXXXXfgaenfuesgi";
+	public const string DAY = "day";
+	public const string HEALTH = "health";
+	public const string EMOTIONAL = "emotional";
+	public const string ADDCARD = "addCard";
+	public const string NEXTSHOWINDEX = "next";
+	public const string ADDMULTITHING = "things";
+	public const string ADDTHING = "thing";
+	public const string ADDMARKTHING = "mark";
+	public const string ADDTAG = "tag";
+	public const string CHECKIMME = "checkImme";
+	public const string ADDTALKER = "addTalker";
+	public const string SETTAEGET = "setTarget";
+	public const string ADDPHOHO = "addPhoto";
+	public const string CHECKTAGCOMMENT = "checkTagThenImme";
 
-/// <summary>
-/// Background music ids, running 0 to 8 without gaps so they can index an array of length max.
-/// </summary>
-public static class AudioBackgroundConfig
-{
-    public static int menu = 0;
-    public static int firstAnimation = 1;
-    public static int level0 = 2;
-    public static int level1 = 3;
-    public static int level2 = 4;
-    public static int level3 = 5;
-    public static int level4 = 6;
-    public static int level5 = 7;
-    public static int eggGirl = 8;
-    /// <summary>
-    /// Count of background tracks, not a track; keep it one above the last id when adding music.
-    /// </summary>
-    public static int max = 9;
-}
+	public const string PRE_LOCATION = "preLoc";
+	public const string PRE_THING = "preThing";
 
-/// <summary>
-/// Resources paths without file extension, as Resources.Load expects, for each sound id and
-/// background track.
-/// </summary>
-public static class AudioPath
-{
-    public static string buttonDefault = "Sound/effect/common/buttonDefault";
-    public static string buttonMobile = "Sound/effect/common/buttonMobile";
-    public static string showEnd = "Sound/effect/common/showEnd";
-    public static string showTips = "Sound/effect/common/showTips";
-    public static string showBubble = "Sound/effect/common/showBubble";
-    public static string girlChat = "Sound/effect/common/girlChat";
-    public static string qteRight = "Sound/effect/minigame/qteRight";
-    public static string qteWrong = "Sound/effect/minigame/qteWrong";
-    public static string cardBeginDrag = "Sound/effect/level1/cardBeginDrag";
-    public static string cardEndDrag = "Sound/effect/level1/cardEndDrag";
-    public static string scenarioCardAppear = "Sound/effect/level1/scenarioCardAppear";
-    public static string dayCD = "Sound/effect/level1/dayCD";
-    public static string cardTakeEffect = "Sound/effect/level1/cardTakeEffect";
-    public static string debufGenerate = "Sound/effect/level1/debufGenerate";
-    public static string bufGenerate = "Sound/effect/level1/bufGenerate";
-    public static string debufDisappear = "Sound/effect/level1/debufDisappear";
-    public static string wifiFixRight = "Sound/effect/level2/wifiFixRight";
-    public static string handin = "Sound/effect/level2/handin";
-    public static string catchDoll = "Sound/effect/level3/catchDoll";
-    public static string cookFinish = "Sound/effect/level3/cookFinish";
-    public static string interviewFinish = "Sound/effect/level3/interviewFinish";
-    public static string takePictures = "Sound/effect/level3/takePictures";
-    public static string drinkFinish = "Sound/effect/level3/drinkFinish";
-    public static string cat1 = "Sound/effect/level4/cat1";
-    public static string cat2 = "Sound/effect/level4/cat2";
-    public static string cat3 = "Sound/effect/level4/cat3";
-    public static string cat4 = "Sound/effect/level4/cat4";
-    public static string clickMouse = "Sound/effect/level4/clickMouse";
-    public static string openDoor = "Sound/effect/level4/openDoor";
-    public static string egButton = "Sound/effect/level4/egButton";
-    public static string egHatch = "Sound/effect/level4/egHatch";
-    public static string egHitCandyRight = "Sound/effect/level4/egHitCandyRight";
-    public static string egHitCandyWrong = "Sound/effect/level4/egHitCandyWrong";
-    public static string egHitMonster = "Sound/effect/level4/egHitMonster";
-    public static string egHitGirl = "Sound/effect/level4/egHitGirl";
-    public static string egBattleSuccess = "Sound/effect/level4/egBattleSuccess";
-    public static string egBattleFail = "Sound/effect/level4/egBattleFail";
-    public static string egLotteryStart = "Sound/effect/level4/egLotteryStart";
-    public static string egGetEgg = "Sound/effect/level4/egGetEgg";
-    public static string egEggAward = "Sound/effect/level4/egEggAward";
-    public static string startAnim = "Sound/effect/level4/startAnim";
-    /// <summary>
-    /// Lower-case file name here; Resources paths can be case sensitive on some platforms, so it
-    /// must match the asset exactly.
-    /// </summary>
-    public static string buttonClick = "Sound/effect/level5/buttonclick";
-    public static string bgMenu = "Sound/menu";
-    public static string bgFirstAnimation = "Sound/firstanim";
-    public static string bgLevel0 = "Sound/level0";
-    public static string bgLevel1 = "Sound/level1";
-    public static string bgLevel2 = "Sound/level2";
-    public static string bgLevel3 = "Sound/level3";
-    public static string bgLevel4 = "Sound/level4";
-    /// <summary>
-    /// Level 5 background reuses the level 1 track path.
-    /// </summary>
-    public static string bgLevel5 = "Sound/level1";
-    public static string bgEggGirl = "Sound/egggirl";
+	/// <summary>
+	/// Shared numeric key; changing it changes every place that compares against it.
+	/// </summary>
+	public const int continue_collgue = 10001;
+
+	public static string example()
+	{
+		return string.Empty;
+	}
+
+	public static string CardPopup()
+	{
+		return "popup/Card";
+	}
+
+	public static string ShootInfoPopup()
+	{
+		return "popup/ShootInfoPopup";
+	}
+
+	public static string MoneyInfoPopup()
+	{
+		return "popup/MoneyInfoPopup";
+	}
+
+	public static string DayInfoPopup()
+	{
+		return "popup/DayInfoPopup";
+	}
+
+	public static string StateInfoPopup()
+	{
+		return "popup/StateInfoPopup";
+	}
+
+	public static string FailPopup()
+	{
+		return "popup/FailPopup";
+	}
+
+	public static string ChooseCardPopup()
+	{
+		return "popup/ChoosePopup";
+	}
+
+	public static string RollCardPopup()
+	{
+		return "popup/RollPopup";
+	}
+
+	public static string SliderPopup()
+	{
+		return "popup/SliderPopup";
+	}
+
+	public static string NumberPopup()
+	{
+		return "popup/NumberPopup";
+	}
+
+	public static string LeftTalk()
+	{
+		return "popup/LeftTalk";
+	}
+
+	public static string RightTalk()
+	{
+		return "popup/RightTalk";
+	}
+
+	public static string ToBlackPopup()
+	{
+		return "popup/ToBlackAndFade";
+	}
+
+	public static string StartPopup()
+	{
+		return "popup/StartPopup";
+	}
+
+	public static string EndPopup()
+	{
+		return "popup/EndPopup";
+	}
+
+	public static string HospitalPopup()
+	{
+		return "popup/HospitalPopup";
+	}
+
+	public static string OpenPhoneOnePopup()
+	{
+		return "popup/OpenPhoneOnePopup";
+	}
+
+	public static string OpenPhoneTwoPopup()
+	{
+		return "popup/OpenPhoneTwoPopup";
+	}
+
+	public static string OpenPhoneThreePopup()
+	{
+		return "popup/OpenPhoneThreePopup";
+	}
+
+	public static string SoulSperatePopup()
+	{
+		return "popup/SoulSperatePopup";
+	}
+
+	public static string RoadblockPopup()
+	{
+		return "popup/RoadblockPopup";
+	}
+
+	public static string FirstMeetingPopup()
+	{
+		return "popup/FirstMeetingPopup";
+	}
+
+	public static string WaveToGirlPopup()
+	{
+		return "popup/WaveToGirlPopup";
+	}
+
+	public static string WaveToGirlAgainPopup()
+	{
+		return "popup/WaveToGirlAgainPopup";
+	}
+
+	public static string WaveToGirlThirdPopup()
+	{
+		return "popup/WaveToGirlThirdPopup";
+	}
+
+	public static string FixWifiPopup()
+	{
+		return "popup/FixWifiPopup";
+	}
+
+	public static string MilkyTeaPopup()
+	{
+		return "popup/MilkyTeaPopup";
+	}
+
+	public static string FilmWithGirlPopup()
+	{
+		return "popup/FilmWithGirlPopup";
+	}
+
+	public static string SelfStudyPopup()
+	{
+		return "popup/SelfStudyPopup";
+	}
+
+	public static string InviteWatchMoviePopup()
+	{
+		return "popup/InviteWatchMoviePopup";
+	}
+
+	public static string FinallyHandInHandPopup()
+	{
+		return "popup/FinallyHandInHandPopup";
+	}
+
+	public static string DrinkPopup()
+	{
+		return "popup/DrinkPopup";
+	}
+
+	public static string MoviePopup()
+	{
+		return "popup/MoviePopup";
+	}
+
+	public static string HandInHandPopup()
+	{
+		return "popup/HandInHandPopup";
+	}
+
+	public static string ScrollSwitchPopup()
+	{
+		return "popup/ScrollSwitchPopup";
+	}
+
+	public static string CatchDollPopup()
+	{
+		return "popup/CatchDollPopup";
+	}
+
+	public static string DinnerPopup()
+	{
+		return "popup/DinnerPopup";
+	}
+
+	public static string CookWithGirlPopup()
+	{
+		return "popup/CookWithGirlPopup";
+	}
+
+	public static string GotoInterviewPopup()
+	{
+		return "popup/GotoInterviewPopup";
+	}
+
+	public static string ChatWithGirlPopup()
+	{
+		return "popup/ChatWithGirlPopup";
+	}
+
+	public static string BreakupPopup()
+	{
+		return "popup/BreakupPopup";
+	}
+
+	public static string ChangeGroupPopup()
+	{
+		return "popup/ChangeGroupPopup";
+	}
+
+	public static string AlarmClockPopup()
+	{
+		return "popup/AlarmClockPopup";
+	}
+
+	public static string ChangeClothPopup()
+	{
+		return "popup/ChangeClothPopup";
+	}
+
+	public static string GirlMakeupPopup()
+	{
+		return "popup/GirlMakeupPopup";
+	}
+
+	public static string JumpMovePopup()
+	{
+		return "popup/JumpMovePopup";
+	}
+
+	public static string DragCarPopup()
+	{
+		return "popup/DragCarPopup";
+	}
+
+	public static string LineupPopup()
+	{
+		return "popup/LineupPopup";
+	}
+
+	public static string LineupGamePopup()
+	{
+		return "popup/LineupGamePopup";
+	}
+
+	public static string LineupCameraPopup()
+	{
+		return "popup/LineupCameraPopup";
+	}
+
+	public static string PersuadeWriteFictionPopup()
+	{
+		return "popup/PersuadeWriteFictionPopup";
+	}
+
+	public static string SendTxtToBoyPopup()
+	{
+		return "popup/SendTxtToBoyPopup";
+	}
+
+	public static string OpenPhoneFourPopup()
+	{
+		return "popup/OpenPhoneFourPopup";
+	}
+
+	public static string SperateInStreetPopup()
+	{
+		return "popup/SperateInStreetPopup";
+	}
+
+	public static string AskCoffeePopup()
+	{
+		return "popup/AskCoffeePopup";
+	}
+
+	public static string FictionChatPopup()
+	{
+		return "popup/FictionChatPopup";
+	}
+
+	public static string PublishFictionPopup()
+	{
+		return "popup/PublishFictionPopup";
+	}
+
+	public static string AskPublichPopup()
+	{
+		return "popup/AskPublichPopup";
+	}
+
+	public static string EvaluateFictionPopup()
+	{
+		return "popup/EvaluateFictionPopup";
+	}
+
+	public static string PrintFictionPopup()
+	{
+		return "popup/PrintFictionPopup";
+	}
+
+	public static string HeatGrowPopup()
+	{
+		return "popup/HeatGrowPopup";
+	}
+
+	public static string SigningSessionPopup()
+	{
+		return "popup/SigningSessionPopup";
+	}
+
+	public static string FictionAwardPopup()
+	{
+		return "popup/FictionAwardPopup";
+	}
+
+	/// <summary>
+	/// Hollow and filled markers for drawing level dots; strange joins both.
+	/// </summary>
+	public const string empty = "○";
+	public const string fill = "●";
+	public const string strange = "○●";
+	/// <summary>
+	/// Arrow strings keep their surrounding spaces so they can be concatenated straight into text.
+	/// </summary>
+	public const string up = " ↑ ";
+	public const string down = " ↓ ";
+	public const string hor = " - ";
+
+	/// <summary>
+	/// Zero counts as a drop: only values strictly above zero give the rising text.
+	/// </summary>
+	public static string AddOrReduce(int inStr)
+	{
+		if (inStr > 0)
+		{
+			return "上升";
+		}
+		return "下降";
+	}
 }
