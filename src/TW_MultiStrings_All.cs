@@ -41,7 +41,7 @@ public class TW_MultiStrings_All : MonoBehaviour
     static string digits = "0123456789";
     static string symbols = "#@$^*?~&";
     static string all = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789#@$^*?~&";
-    int сharIndex;
+    int charIndex;
     int index_of_string;
     bool start;
     List <int> n_l_list;
@@ -91,18 +91,18 @@ public class TW_MultiStrings_All : MonoBehaviour
     public void StartTypewriter()
     {
         start = true;
-        сharIndex = 0;
+        charIndex = 0;
         time = 0;
     }
     public void SkipTypewriter()
     {
         // Jumps to the last char; the following steps reveal the rest.
-        сharIndex = ORIGINAL_TEXT.Length - 1;
+        charIndex = ORIGINAL_TEXT.Length - 1;
     }
     public void NextString()
     {
         start = true;
-        сharIndex = 0;
+        charIndex = 0;
         time = 0;
         // After the last string, it wraps back to index 0.
         if (index_of_string + 1 < MultiStrings.Length) { index_of_string++; } else { index_of_string = 0; }
@@ -148,7 +148,7 @@ public class TW_MultiStrings_All : MonoBehaviour
     {
         start = true;
         ORIGINAL_TEXT = MultiStrings[MultiStrings.Length-1];
-        сharIndex = ORIGINAL_TEXT.Length - 1;
+        charIndex = ORIGINAL_TEXT.Length - 1;
     }
 
     #endregion
@@ -160,15 +160,15 @@ public class TW_MultiStrings_All : MonoBehaviour
         start = false;
         // Stops only at Length + 1, so the full text stays up for timeOut steps before the effect
         // ends.
-        if (сharIndex != ORIGINAL.Length + 1)
+        if (charIndex != ORIGINAL.Length + 1)
         {
             // Padding keeps the line at full width. Example: with "hello" and "_", at charIndex 2
             // this gives "he_" plus 2 spaces, 5 chars in total.
             string emptyString = new string(' ', ORIGINAL.Length - POINTER.Length);
-            string TEXT = ORIGINAL.Substring(0, сharIndex);
-            if (сharIndex < ORIGINAL.Length)
+            string TEXT = ORIGINAL.Substring(0, charIndex);
+            if (charIndex < ORIGINAL.Length)
             {
-                TEXT = TEXT + POINTER + emptyString.Substring(сharIndex);
+                TEXT = TEXT + POINTER + emptyString.Substring(charIndex);
             }
             gameObject.GetComponent<Text>().text = TEXT;
             time++;
@@ -185,13 +185,13 @@ public class TW_MultiStrings_All : MonoBehaviour
     IEnumerator MakeTypewriterTextWithNewLine(string  ORIGINAL, string POINTER,List<int> List)
     {
         start = false;
-        if (сharIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
+        if (charIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
         {
             string emptyString = new string(' ', ORIGINAL.Length-POINTER.Length);
-            string TEXT = ORIGINAL.Substring(0, сharIndex);
-            if (сharIndex < ORIGINAL.Length)
+            string TEXT = ORIGINAL.Substring(0, charIndex);
+            if (charIndex < ORIGINAL.Length)
             {
-                TEXT = TEXT + POINTER + emptyString.Substring(сharIndex);
+                TEXT = TEXT + POINTER + emptyString.Substring(charIndex);
             }
             // Untyped newlines are inserted into the padding at their final positions, so the line
             // breaks are present from the start.
@@ -211,14 +211,14 @@ public class TW_MultiStrings_All : MonoBehaviour
     IEnumerator MakeRandomTypewriterText(string ORIGINAL)
     {
         start = false;
-        if (сharIndex != ORIGINAL.Length + 1)
+        if (charIndex != ORIGINAL.Length + 1)
         {
             // Example: with "hello" at charIndex 2, this gives "he" plus one random char plus 2
             // spaces, 5 chars.
             string emptyString = new string(' ', ORIGINAL.Length - 1);
-            string TEXT = ORIGINAL.Substring(0, сharIndex)+RandomChar(ORIGINAL, сharIndex);
-            if (сharIndex < ORIGINAL.Length){
-                TEXT += emptyString.Substring(сharIndex);
+            string TEXT = ORIGINAL.Substring(0, charIndex)+RandomChar(ORIGINAL, charIndex);
+            if (charIndex < ORIGINAL.Length){
+                TEXT += emptyString.Substring(charIndex);
             }
             gameObject.GetComponent<Text>().text = TEXT;
             time++;
@@ -235,13 +235,13 @@ public class TW_MultiStrings_All : MonoBehaviour
     IEnumerator MakeRandomTypewriterTextWithNewLine(string ORIGINAL, List<int> List)
     {
         start = false;
-        if (сharIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
+        if (charIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
         {
             string emptyString = new string(' ', ORIGINAL.Length-1);
-            string TEXT = ORIGINAL.Substring(0, сharIndex) + RandomChar(ORIGINAL, сharIndex);
-            if (сharIndex < ORIGINAL.Length)
+            string TEXT = ORIGINAL.Substring(0, charIndex) + RandomChar(ORIGINAL, charIndex);
+            if (charIndex < ORIGINAL.Length)
             {
-                TEXT += emptyString.Substring(сharIndex);
+                TEXT += emptyString.Substring(charIndex);
             }
                 TEXT = InsertNewLine(TEXT, List);
             gameObject.GetComponent<Text>().text = TEXT;
@@ -259,7 +259,7 @@ public class TW_MultiStrings_All : MonoBehaviour
     IEnumerator MakeRandomText(string ORIGINAL)
     {
         start = false;
-        if (сharIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
+        if (charIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
         {
             string chars = GetCharsType(Charstype);
 
@@ -267,7 +267,7 @@ public class TW_MultiStrings_All : MonoBehaviour
             var randomString = new string(Enumerable.Repeat(chars, ORIGINAL.Length)
               .Select(s => s[random.Next(s.Length)]).ToArray());
  
-            gameObject.GetComponent<Text>().text = ORIGINAL.Substring(0, сharIndex) + randomString.Substring(сharIndex);
+            gameObject.GetComponent<Text>().text = ORIGINAL.Substring(0, charIndex) + randomString.Substring(charIndex);
             time++;
             yield return new WaitForSeconds(0.01f);
             CharIndexPlus();
@@ -282,14 +282,14 @@ public class TW_MultiStrings_All : MonoBehaviour
     IEnumerator MakeRandomTextWithNewLine(string ORIGINAL, List<int> List)
     {
         start = false;
-        if (сharIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
+        if (charIndex != ORIGINAL.Length + 1) // проверка на символ конца ориг строки
         {
             string chars = GetCharsType(Charstype);
 
             var randomString = new string(Enumerable.Repeat(chars, ORIGINAL.Length)
               .Select(s => s[random.Next(s.Length)]).ToArray());
     
-            string TEXT = ORIGINAL.Substring(0, сharIndex) + randomString.Substring(сharIndex);
+            string TEXT = ORIGINAL.Substring(0, charIndex) + randomString.Substring(charIndex);
                 TEXT = InsertNewLine(TEXT, List);
             gameObject.GetComponent<Text>().text =  TEXT;
             time++;
@@ -338,7 +338,7 @@ public class TW_MultiStrings_All : MonoBehaviour
         {
             // Breaks before charIndex are already inside the typed substring, so only later ones
             // are inserted.
-            if ((сharIndex - 1) < _List[i])
+            if ((charIndex - 1) < _List[i])
             {
                 _TEXT = _TEXT.Insert(_List[i], ("\n"));
             }
@@ -376,7 +376,7 @@ public class TW_MultiStrings_All : MonoBehaviour
         if (time == timeOut)
         {
             time = 0;
-            сharIndex++; // следующий символ
+            charIndex++; // следующий символ
         }
     }
     #endregion
