@@ -22,10 +22,10 @@ public class AlphaShake : MonoBehaviour
 		
 	}
 
-    void FadeToValue(float inVlaue)
+    void FadeToValue(float inValue)
     {
         // 9999 yoyo loops of one second each act as an endless pulse; a Unity Outline component
         // must be on the same object or Start throws.
-        myOutline.DOFade(inVlaue, 1).SetLoops(9999, LoopType.Yoyo);
+        myOutline.DOFade(inValue, 1).SetLoops(9999, LoopType.Yoyo);
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 public class DownloadAppCtrl: MonoBehaviour, IListener {
 
-	int downloadFinfinshed = 0;
+	int downloadsFinished = 0;
 
 	// Use this for initialization
 	void Start () {
@@ -24,8 +24,8 @@ public class DownloadAppCtrl: MonoBehaviour, IListener {
 	/// Posts FINISH_THIS_PART on the second call and again on every call after it.
 	/// </summary>
 	public void DownloadFinished() {
-		downloadFinfinshed++;
-		if (downloadFinfinshed >= 2) {
+		downloadsFinished++;
+		if (downloadsFinished >= 2) {
 			OpenPartPara para = new OpenPartPara(1f);
 			EventManager.Instance.PostNotification (EVENT_TYPE.FINISH_THIS_PART, this, para);
 		}

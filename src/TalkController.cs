@@ -42,7 +42,7 @@ public class TalkController : MonoBehaviour, IListener
         {
             AddOther();
             // A huge negative timer stops Update from firing again; after the first line, the next
-            // lines come from WaitOtheTalk.
+            // lines come from WaitOtherTalk.
             timer = -1e13f;
         }
     }
@@ -103,10 +103,10 @@ public class TalkController : MonoBehaviour, IListener
         newTalk.transform.SetParent(mineGoFather.transform, false);
         newTalk.GetComponentInChildren<Text>().text = inText;
         newTalk.SetActive(true);
-        StartCoroutine(WaitOtheTalk());
+        StartCoroutine(WaitOtherTalk());
         OnBottom();
     }
-    public IEnumerator WaitOtheTalk() 
+    public IEnumerator WaitOtherTalk() 
     {
         // Choices are hidden at once so that a reply cannot be sent twice during the 1.2 s wait.
         chooseGo.SetActive(false);

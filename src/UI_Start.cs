@@ -25,7 +25,7 @@ public class UI_Start : UIPanelBase
     [Header("开场动画配置信息")]
     public List<StartAnimInfo> animInfo;
 
-    private Dictionary<int, int> dicBackgourndSound;
+    private Dictionary<int, int> dicBackgroundSound;
     private float fDuration;
     private Transform tranRoot;
     private Transform tranMask;
@@ -34,7 +34,7 @@ public class UI_Start : UIPanelBase
     public UI_Start()
     {
         // Scenes 0, 2 and 3 have music; any other sceneID leaves the background music paused.
-        dicBackgourndSound = new Dictionary<int, int>()
+        dicBackgroundSound = new Dictionary<int, int>()
         {
             { 0 , AudioBackgroundConfig.level0},
             { 2 , AudioBackgroundConfig.level2},
@@ -101,7 +101,7 @@ public class UI_Start : UIPanelBase
                 // With no intro for this scene, the mask and music start at once.
                 tranMask.gameObject.SetActive(true);
                 int SoundID;
-                if (dicBackgourndSound.TryGetValue(sceneID, out SoundID))
+                if (dicBackgroundSound.TryGetValue(sceneID, out SoundID))
                 {
                     SingletonForMono<AudioManager>.Instance.PlayBackgroundSound(SoundID);
                     SingletonForMono<AudioManager>.Instance.UnPauseBackgroundSound();
@@ -121,7 +121,7 @@ public class UI_Start : UIPanelBase
         info.root.SetActive(false);
         tranMask.gameObject.SetActive(true);
         int nSoundID;
-        if (dicBackgourndSound.TryGetValue(sceneID, out nSoundID))
+        if (dicBackgroundSound.TryGetValue(sceneID, out nSoundID))
         {
             SingletonForMono<AudioManager>.Instance.PlayBackgroundSound(nSoundID);
             SingletonForMono<AudioManager>.Instance.UnPauseBackgroundSound();
