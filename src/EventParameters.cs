@@ -1,20 +1,20 @@
 using UnityEngine;
 
 public class OpenPartPara : UnityEngine.Object {
-    public float inFloat;
+    public float waitTime;
     public PART_CATEGORY category;
 
     /// <summary>
     /// Without a category, the part defaults to PHONE.
     /// </summary>
-    public OpenPartPara(float _in) {
-        inFloat = _in;
+    public OpenPartPara(float _waitTime) {
+        waitTime = _waitTime;
         category = PART_CATEGORY.PHONE;
     }
 
-    public OpenPartPara(PART_CATEGORY inPart, float _in) {
+    public OpenPartPara(PART_CATEGORY inPart, float _waitTime) {
         category = inPart;
-        inFloat = _in;
+        waitTime = _waitTime;
     }
 }
 

@@ -38,7 +38,7 @@ public class Level11Controller: MonoBehaviour, IListener {
 	}
 
 	public void FinishPart(OpenPartPara param){
-		StartCoroutine(WaitAndFinish( param.inFloat ,param.category ));
+		StartCoroutine(WaitAndFinish( param.waitTime ,param.category ));
 	}
 
 	public IEnumerator WaitAndFinish(float waitTime, PART_CATEGORY inCategory) {
@@ -54,8 +54,8 @@ public class Level11Controller: MonoBehaviour, IListener {
 	}
 
 
-	public void ActivePhone(OpenPartPara waitTime ){
-		StartCoroutine(WaitAndActive( waitTime.inFloat,waitTime.category ));
+	public void ActivePhone(OpenPartPara param ){
+		StartCoroutine(WaitAndActive( param.waitTime,param.category ));
 	}
 	/// <summary>
 	/// Entries 0, 1 and 2 must be the text, chat and talk views. Other categories open nothing.
