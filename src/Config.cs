@@ -24,8 +24,8 @@ public class Config : MonoBehaviour
 	public const string ADDTAG = "tag";
 	public const string CHECKIMME = "checkImme";
 	public const string ADDTALKER = "addTalker";
-	public const string SETTAEGET = "setTarget";
-	public const string ADDPHOHO = "addPhoto";
+	public const string SETTARGET = "setTarget";
+	public const string ADDPHOTO = "addPhoto";
 	public const string CHECKTAGCOMMENT = "checkTagThenImme";
 
 	public const string PRE_LOCATION = "preLoc";
@@ -372,9 +372,9 @@ public class Config : MonoBehaviour
 	/// <summary>
 	/// Zero counts as a drop: only values strictly above zero give the rising text.
 	/// </summary>
-	public static string AddOrReduce(int inStr)
+	public static string AddOrReduce(int inValue)
 	{
-		if (inStr > 0)
+		if (inValue > 0)
 		{
 			return "上升";
 		}
