@@ -14,9 +14,9 @@ public class EventPriority
         this.priorityValue = 1;
     }
 
-    public EventPriority(EventCategoryName _name, int _p)
+    public EventPriority(EventCategoryName _name, int _priority)
     {
         this.eventCategory = _name;
-        this.priorityValue = _p;
+        this.priorityValue = _priority;
     }
 }
