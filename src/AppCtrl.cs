@@ -63,8 +63,7 @@ public class AppCtrl : MonoBehaviour {
 		// Clearing the flag during the pause keeps Update from starting another ToGoNext each
 		// frame.
 		isRunProgress = false;
-		float tmpTime = UnityEngine.Random.Range (0.5f, 1.2f);
-		yield return new WaitForSeconds (tmpTime); 
+		yield return new WaitForSeconds (UnityEngine.Random.Range (0.5f, 1.2f)); 
 		index++;
 		isRunProgress = true;
 	}

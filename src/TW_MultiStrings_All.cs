@@ -312,7 +312,7 @@ public class TW_MultiStrings_All : MonoBehaviour
         if (currentCharIndex != ORIGINAL.Length)
         {
             string chars = GetCharsType(Charstype);
-            randomChar = (new string(chars[random.Next(0, chars.Length)], 1)).ToString();
+            randomChar = new string(chars[random.Next(0, chars.Length)], 1);
         }
         else { randomChar = string.Empty; }
         return randomChar;

@@ -71,7 +71,7 @@ public class TalkController : MonoBehaviour, IListener
 
         GameObject newTalk = Instantiate(otherTalkGo);
         newTalk.transform.SetParent(otherGoFather.transform,false) ;
-        newTalk.GetComponentInChildren<Text>().text = otherTalkList[otherIndex].ToString();
+        newTalk.GetComponentInChildren<Text>().text = otherTalkList[otherIndex];
         newTalk.SetActive(true);
         otherIndex++;
         // After the last line, the choices are relabelled before they appear; chooseBtnList needs
