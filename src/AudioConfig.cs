@@ -18,11 +18,7 @@ public static class AudioConfig
     /// level 2 from 200, level 3 from 300, level 4 from 400, level 5 from 500.
     /// </summary>
     public static int qteRight = 50;
-    /// <summary>
-    /// The id name is spelled qteWroing while its path field is qteWrong; lookups pairing the two
-    /// must use each spelling as it stands.
-    /// </summary>
-    public static int qteWroing = 51;
+    public static int qteWrong = 51;
     public static int cardBeginDrag = 100;
     public static int cardEndDrag = 101;
     public static int scenarioCardAppear = 102;

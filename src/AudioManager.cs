@@ -44,7 +44,7 @@ public class AudioManager : SingletonForMono<AudioManager>
 			{AudioConfig.showBubble, AudioPath.showBubble},
 			{AudioConfig.girlChat, AudioPath.girlChat},
 			{AudioConfig.qteRight, AudioPath.qteRight},
-			{AudioConfig.qteWroing, AudioPath.qteWrong},
+			{AudioConfig.qteWrong, AudioPath.qteWrong},
 			{AudioConfig.cardBeginDrag, AudioPath.cardBeginDrag},
 			{AudioConfig.cardEndDrag, AudioPath.cardEndDrag},
 			{AudioConfig.scenarioCardAppear, AudioPath.scenarioCardAppear},

@@ -287,7 +287,7 @@ public class QuickTimeEvent : MiniGameBase
 		}
 		else
 		{
-			AudioManager.Instance.PlayUISound(AudioConfig.qteWroing, 0.5f);
+			AudioManager.Instance.PlayUISound(AudioConfig.qteWrong, 0.5f);
 
 			StartCoroutine(ShowHitMissEffect());
 

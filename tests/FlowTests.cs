@@ -324,7 +324,7 @@ public class FlowTests : GameTest
         Assert.False(FlowScene.Music().isPlaying);
         audio.UnPauseBackgroundSound();
         Assert.True(FlowScene.Music().isPlaying);
-        audio.PlayUISound(AudioConfig.qteWroing, 0.3f);
+        audio.PlayUISound(AudioConfig.qteWrong, 0.3f);
         Assert.Equal(AudioPath.qteWrong, Slots()[0].clip.name);
         Assert.Equal(0.3f, Slots()[0].volume);
         Kit.Run(0.1f);
