@@ -107,7 +107,7 @@ namespace UnityEngine
     {
         internal static System.Random source = new System.Random(0);
 
-        /// <summary>min inclusive, max exclusive; max itself when the range is empty, as in Unity.</summary>
+        /// <summary>min inclusive, max exclusive; min itself when the range is empty, as in Unity.</summary>
         public static int Range(int min, int max) { return max <= min ? min : source.Next(min, max); }
 
         /// <summary>Both ends inclusive.</summary>
