@@ -21,7 +21,7 @@ public class ProhibitArea : MiniGameBase
 	/// <summary>
 	/// 死刑区域宽度
 	/// </summary>
-	private float fLiveWidth = 0;
+	private float fDieWidth = 0;
 	/// <summary>
 	/// 生命区域宽度
 	/// </summary>
@@ -63,7 +63,7 @@ public class ProhibitArea : MiniGameBase
 				lstArea[i].OnUpdate();
 
 				// Any single bar reaching the die zone ends the game as a loss, reported once.
-				if(true == lstArea[i].CheckInDieArea(fLiveWidth))
+				if(true == lstArea[i].CheckInDieArea(fDieWidth))
 				{
 					isEnd = true;
 
@@ -102,11 +102,11 @@ public class ProhibitArea : MiniGameBase
 	
 		tranRoot= transform;
 		RectTransform rectBG = tranRoot.Find("bg").GetComponent<RectTransform>();
-		RectTransform rectLiveArea = tranRoot.Find("diearea").GetComponent<RectTransform>();
+		RectTransform rectDieArea = tranRoot.Find("diearea").GetComponent<RectTransform>();
 		RectTransform rectBornArea = tranRoot.Find("bornarea").GetComponent<RectTransform>();
 
 		totalWidth = rectBG.sizeDelta.x;
-		fLiveWidth = rectLiveArea.sizeDelta.x;
+		fDieWidth = rectDieArea.sizeDelta.x;
 		fBornWidth = rectBornArea.sizeDelta.x;
 
 		Transform tranGrow = tranRoot.Find("grow");
@@ -285,9 +285,9 @@ public class ProhibitArea : MiniGameBase
 			return fBornPos <= rectRoot.anchoredPosition.x;
 		}
 
-		public bool CheckInDieArea(float fLivePos)
+		public bool CheckInDieArea(float fDiePos)
 		{
-			return rectRoot.anchoredPosition.x <= fLivePos;
+			return rectRoot.anchoredPosition.x <= fDiePos;
 		}
 
 		private void OnClickBtn()
