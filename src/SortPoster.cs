@@ -305,8 +305,7 @@ public class SortPoster : MiniGameBase
     {
         foreach (var kv in dicPoster)
         {
-            // Despite its name, Invalid returns true when a piece is in its own slot.
-            if (!kv.Value.Invalid())
+            if (!kv.Value.IsValid())
             {
                 return false;
             }
@@ -392,7 +391,7 @@ public class SortPoster : MiniGameBase
         /// 坐标是否有效
         /// </summary>
         /// <returns></returns>
-        public bool Invalid()
+        public bool IsValid()
         {
             return id == index;
         }
