@@ -89,7 +89,7 @@ public class Scroller : MonoBehaviour,IListener
             return;
         }
 
-        OnUpdateSppedCoefficient();
+        OnUpdateSpeedCoefficient();
         OnUpdateEachNodePosition();
     }
 
@@ -118,12 +118,12 @@ public class Scroller : MonoBehaviour,IListener
 
 
         Vector3 vMiddlePos = middle.position;
-        float fMiddleFarXPos = vMiddlePos.x;
+        float fMiddleXPos = vMiddlePos.x;
         if (isMovingRight)
-        { fMiddleFarXPos += (middleSpeed * deltaTime * speedCoefficient); }
+        { fMiddleXPos += (middleSpeed * deltaTime * speedCoefficient); }
         else
-        { fMiddleFarXPos -= (middleSpeed * deltaTime * speedCoefficient); }
-        middle.position = new Vector3(fMiddleFarXPos, vMiddlePos.y, vMiddlePos.z);
+        { fMiddleXPos -= (middleSpeed * deltaTime * speedCoefficient); }
+        middle.position = new Vector3(fMiddleXPos, vMiddlePos.y, vMiddlePos.z);
 
 
         Vector3 vNearPos = near.position;
@@ -148,7 +148,7 @@ public class Scroller : MonoBehaviour,IListener
     /// Adds fChangeValue once per elapsed 0.1 s; the leftover time is kept so steps stay evenly
     /// spaced.
     /// </summary>
-    private void OnUpdateSppedCoefficient()
+    private void OnUpdateSpeedCoefficient()
     {
         if(false == isChangeSpeedCoefficient)
         {
