@@ -59,11 +59,11 @@ public class UI_AlarmClock : UIPanelBase {
 
         // Swaps the scene's quilt sprites back; GameObject.Find only sees active objects, so
         // boyinquilt must still be active here or this throws.
-        GameObject WayuanObj = GameObject.Find(boyinquilt);
-        WayuanObj.SetActive(false);
+        GameObject goBoyInQuilt = GameObject.Find(boyinquilt);
+        goBoyInQuilt.SetActive(false);
 
-        GameObject renWayuanObj = WayuanObj.transform.parent.Find(emptyquilt).gameObject;
-        renWayuanObj.SetActive(true);
+        GameObject goEmptyQuilt = goBoyInQuilt.transform.parent.Find(emptyquilt).gameObject;
+        goEmptyQuilt.SetActive(true);
 
         if (null != tranRoot)
         {
