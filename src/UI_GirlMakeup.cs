@@ -115,8 +115,8 @@ public class UI_GirlMakeup : UIPanelBase {
         // the alpha goes 0.25, 0.5, 0.75, 1.
         int n = nFaceClickCount / maxClickCount;
         float value = (1 + nFaceClickCount) / (float)maxClickCount;
-        Color cmean = imgFace.color;
-        imgFace.color = new Color(cmean.r, cmean.g, cmean.b, value);
+        Color curColor = imgFace.color;
+        imgFace.color = new Color(curColor.r, curColor.g, curColor.b, value);
 
         nFaceClickCount++;
         if (maxClickCount <= nFaceClickCount)
@@ -135,8 +135,8 @@ public class UI_GirlMakeup : UIPanelBase {
 
         int n = nHairClickCount / maxClickCount;
         float value = (1 + nHairClickCount) / (float)maxClickCount;
-        Color cmean = imgHair.color;
-        imgHair.color = new Color(cmean.r, cmean.g, cmean.b, value);
+        Color curColor = imgHair.color;
+        imgHair.color = new Color(curColor.r, curColor.g, curColor.b, value);
 
         nHairClickCount++;
         if (maxClickCount <= nHairClickCount)

@@ -212,8 +212,8 @@ public class UI_SelfStudy : UIPanelBase
 
             for (int i = 0; i < totalNumber; i++)
             {
-                Transform pictraImage = tranRoot.Find("mask2d/img" + (i + 1));
-                lstImg.Add (pictraImage.GetComponent<RectTransform>());
+                Transform tranImage = tranRoot.Find("mask2d/img" + (i + 1));
+                lstImg.Add (tranImage.GetComponent<RectTransform>());
             }
 
             tranChat1 = tranRoot.Find("mask2d/img6/chat1");
