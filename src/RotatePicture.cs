@@ -141,7 +141,7 @@ public class RotatePicture : MiniGameBase
         }
     }
 
-    private void OnClickItem(int m, int n)
+    private void OnClickItem(int nRow, int nCol)
     {
         if (isEnd)
         {
@@ -150,7 +150,7 @@ public class RotatePicture : MiniGameBase
 
         // Turns the 1-based row and column into a list index, e.g. col 4, row 2, col 3 gives
         // (2-1)*4+3-1 = 6.
-        int index = (m - 1) * col + n - 1;
+        int index = (nRow - 1) * col + nCol - 1;
         lstItem[index].RefreshRotation();
         bool isSuccess = true;
 
