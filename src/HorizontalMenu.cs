@@ -154,9 +154,9 @@ public class HorizontalMenu : MonoBehaviour {
 	/// <summary>
 	/// 通知开始计算
 	/// </summary>
-	public void NotifyCalculate(bool isEnbale) {
-		isCalculating = isEnbale;
-		if (isEnbale) {
+	public void NotifyCalculate(bool isEnable) {
+		isCalculating = isEnable;
+		if (isEnable) {
 			// The comparison allows one step past chapterNumber; after that the target stays at
 			// lastShowDay.
 			if (curIndex <= chapterNumber) {

@@ -225,7 +225,7 @@ public class TurnoverBook : MiniGameBase
             //增加已隐藏数量
             nHideCount++;
             //检测游戏是否结束
-            CheckSusscess();
+            CheckSuccess();
         }
         else
         {
@@ -241,7 +241,7 @@ public class TurnoverBook : MiniGameBase
     /// <summary>
     /// 判定游戏是否结束
     /// </summary>
-    private void CheckSusscess()
+    private void CheckSuccess()
     {
         //游戏已结束
         if (isSuccess == true)
