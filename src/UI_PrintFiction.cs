@@ -223,13 +223,13 @@ public class UI_PrintFiction : UIPanelBase
             txtTargetSales = tranRoot.Find("printnumer/sales/max").GetComponent<Text>();
             sliderSales = tranRoot.Find("printnumer/sales/slider").GetComponent<Slider>();
             sliderSales.minValue = 0;
-            int nMaX = TryGetTargetScale();
-            sliderSales.maxValue = nMaX;
+            int nMax = TryGetTargetScale();
+            sliderSales.maxValue = nMax;
             nCurInventory = 0;
             nCurSales = 0;
             txtInventory.text = nCurInventory.ToString();
             txtCurSales.text = nCurSales.ToString();
-            txtTargetSales.text = nMaX.ToString();
+            txtTargetSales.text = nMax.ToString();
             tranTargetTips = tranRoot.Find("tatgettips");
             txtTargetTips = tranTargetTips.Find("txt").GetComponent<Text>();
             // Pages stay locked until the print button starts a round.
@@ -263,17 +263,17 @@ public class UI_PrintFiction : UIPanelBase
     {
         // A round ends as soon as every page shows the same colour, red or yellow.
         if ((null == lstPrints) || (0 >= lstPrints.Count)) { return; }
-        bool isSameHave = true;
-        bool isFirstFon = lstPrints[0].isFont;
+        bool isAllSame = true;
+        bool isFirstFont = lstPrints[0].isFont;
         for (int i = 1; i < lstPrints.Count; i++)
         {
-            if (isFirstFon != lstPrints[i].isFont)
+            if (isFirstFont != lstPrints[i].isFont)
             {
-                isSameHave = false;
+                isAllSame = false;
                 break;
             }
         }
-        if (isSameHave)
+        if (isAllSame)
         {
             // fCurLeftTime is clamped at 0 in Update, so any time left counts as perfect and
             // doubles the award.
