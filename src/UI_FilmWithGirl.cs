@@ -291,13 +291,13 @@ public class UI_FilmWithGirl : UIPanelBase
 			animButterfly = tranButterfly.GetComponent<Animator>();
 			fButterflyLength = animButterfly.runtimeAnimatorController.animationClips[0].length;
 
-			var tranBlackTween = tranBlackMask.GetComponent<DOTweenAnimation>();
+			var tweenBlackMask = tranBlackMask.GetComponent<DOTweenAnimation>();
 			// DOTweenAnimation fires onComplete only when hasOnComplete is set.
-			tranBlackTween.hasOnComplete = true;
-			tranBlackTween.onComplete.AddListener(OnBlackMaskShowComplete);
-			var tranWhiteTween = tranWhiteMask.GetComponent<DOTweenAnimation>();
-			tranWhiteTween.hasOnComplete = true;
-			tranWhiteTween.onComplete.AddListener(OnWhiteMaskShowComplete);
+			tweenBlackMask.hasOnComplete = true;
+			tweenBlackMask.onComplete.AddListener(OnBlackMaskShowComplete);
+			var tweenWhiteMask = tranWhiteMask.GetComponent<DOTweenAnimation>();
+			tweenWhiteMask.hasOnComplete = true;
+			tweenWhiteMask.onComplete.AddListener(OnWhiteMaskShowComplete);
 
 			if (null != minigame)
 			{
