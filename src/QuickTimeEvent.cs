@@ -456,11 +456,11 @@ public class QuickTimeEvent : MiniGameBase
 				// The perfect zone counts only if its object is active when the item is built.
 				enablePerfect = perfect.gameObject.activeSelf;
 
-				RectTransform rectTmp = perfect.GetComponent<RectTransform>();
-				fWidthPerfect = rectTmp.sizeDelta.x;
+				RectTransform rectPerfect = perfect.GetComponent<RectTransform>();
+				fWidthPerfect = rectPerfect.sizeDelta.x;
 				// The perfect zone lies inside its area, so its offset is added to the area's own
 				// position.
-				fLeftPerfect = rectTranArea.anchoredPosition.x + rectTmp.anchoredPosition.x - fWidthPerfect * 0.5f;
+				fLeftPerfect = rectTranArea.anchoredPosition.x + rectPerfect.anchoredPosition.x - fWidthPerfect * 0.5f;
 			}
 			else
 			{
@@ -475,7 +475,7 @@ public class QuickTimeEvent : MiniGameBase
 		/// </summary>
 		public bool CheckHit(float fPos)
 		{
-			bool isTrue = false;
+			bool isAnyHit = false;
 			//当前区域上
 			if(fLeftArea <= fPos && fPos <= fLeftArea + fWidthArea)
 			{
@@ -483,7 +483,7 @@ public class QuickTimeEvent : MiniGameBase
 
 				fTmpTime = 0;
 
-				isTrue = true;
+				isAnyHit = true;
 
 				//显示击中状态
 				if(null != hitArea)
@@ -505,7 +505,7 @@ public class QuickTimeEvent : MiniGameBase
 
 					fTmpTime = 0;
 
-					isTrue = true;
+					isAnyHit = true;
 
 					if(null != perfectHitArea)
 					{
@@ -518,7 +518,7 @@ public class QuickTimeEvent : MiniGameBase
 				isHitPerfect = false;
 			}
 
-			return isTrue;
+			return isAnyHit;
 		}
 
 		/// <summary>
