@@ -58,7 +58,7 @@ public class PictureFocus : MiniGameBase {
 	/// <summary>
 	/// 垂直模糊图片
 	/// </summary>
-	private RectTransform recttranVerticalImg3;
+	private RectTransform recttranVerticalImg;
 	/// <summary>
 	/// 拖动滑块
 	/// </summary>
@@ -107,7 +107,7 @@ public class PictureFocus : MiniGameBase {
 		tranRoot= transform;
 		recttranHorizontalImg = tranRoot.Find("group/img2").GetComponent<RectTransform>();
 
-		recttranVerticalImg3 = tranRoot.Find("group/img3").GetComponent<RectTransform>();
+		recttranVerticalImg = tranRoot.Find("group/img3").GetComponent<RectTransform>();
 
 		goSmile = tranRoot.Find("smile").gameObject;
 
@@ -171,9 +171,9 @@ public class PictureFocus : MiniGameBase {
 			}
 		}
 
-		if (null != recttranVerticalImg3)
+		if (null != recttranVerticalImg)
 		{
-			recttranVerticalImg3.anchoredPosition = new Vector2(recttranVerticalImg3.anchoredPosition.x, fShiftY);
+			recttranVerticalImg.anchoredPosition = new Vector2(recttranVerticalImg.anchoredPosition.x, fShiftY);
 
 			// The vertical window is centred on shiftY rather than zero, because shiftY is also
 			// added to fShiftY.
