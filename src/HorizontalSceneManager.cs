@@ -134,9 +134,9 @@ public class HorizontalSceneManager : MonoBehaviour {
 				goNearest.transform.SetParent( horizontal.nearest );
 			}
 
-			GameObject goSkyb = Resources.Load( "Background/sky" + curSceneID.ToString() ) as GameObject;
-			if ( null != goSkyb ) {
-				goSky = GameObject.Instantiate ( goSkyb ) as GameObject;
+			GameObject goBgSky = Resources.Load( "Background/sky" + curSceneID.ToString() ) as GameObject;
+			if ( null != goBgSky ) {
+				goSky = GameObject.Instantiate ( goBgSky ) as GameObject;
 				// The sky is parented to the camera instead of a scroller layer, so it does not
 				// move with the parallax scroll.
 				goSky.transform.SetParent( mainCamera.transform );
