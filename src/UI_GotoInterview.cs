@@ -182,14 +182,14 @@ public class UI_GotoInterview : UIPanelBase {
             // 1. Only the first of each starts visible.
             for(int i=0; i<suitNumber; i++)
             {
-                Transform child = trancanvas.Find("boy/clothes" + (i + 1).ToString());
-                lstClothes.Add(child);
+                Transform childClothes = trancanvas.Find("boy/clothes" + (i + 1).ToString());
+                lstClothes.Add(childClothes);
 
-                Transform child1 = trancanvas.Find("boy/pants" + (i + 1).ToString());
-                lstPants.Add(child1);
+                Transform childPants = trancanvas.Find("boy/pants" + (i + 1).ToString());
+                lstPants.Add(childPants);
 
-                child.gameObject.SetActive(0 == i);
-                child1.gameObject.SetActive(0 == i);
+                childClothes.gameObject.SetActive(0 == i);
+                childPants.gameObject.SetActive(0 == i);
             }
 
             for(int i=0; i<girlFaceNumber; i++)
