@@ -248,7 +248,6 @@ public class ProhibitArea : MiniGameBase
 			Transform tranBtn = root.Find("click");
 			Button btnClick = tranBtn.GetComponent<Button>();
 			btnClick.onClick.AddListener(OnClickBtn);
-			RectTransform rectBtn = tranBtn.GetComponent<RectTransform>();
 		}
 
 		public void OnUpdate()
