@@ -43,9 +43,6 @@ public class RotateCircle : MiniGameBase
     [System.Flags]
     public enum RotateFlag
     {
-        /// <summary>
-        /// Flag values must stay 1, 2 and 4, since the IsRotate checks test those bits directly.
-        /// </summary>
         Outer = 1 << 0,
         Center = 1 << 1,
         Inner = 1 << 2,
@@ -202,7 +199,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateOuter(RotateFlag flag)
     {
-        return 0 < ((int)flag & 1);
+        return 0 < ((int)flag & (int)RotateFlag.Outer);
     }
 
     /// <summary>
@@ -212,7 +209,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateCenter(RotateFlag flag)
     {
-        return 0 < ((int)flag & 2);
+        return 0 < ((int)flag & (int)RotateFlag.Center);
     }
 
     /// <summary>
@@ -222,7 +219,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateInner(RotateFlag flag)
     {
-        return 0 < ((int)flag & 4);
+        return 0 < ((int)flag & (int)RotateFlag.Inner);
     }
 
     /// <summary>
