@@ -106,37 +106,37 @@ public class HorizontalSceneManager : MonoBehaviour {
 
 			GameObject goBgFarthest = Resources.Load( "Background/bgFarthest" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgFarthest ) {
-				goFarthest = GameObject.Instantiate( goBgFarthest ) as GameObject;
+				goFarthest = GameObject.Instantiate( goBgFarthest );
 				goFarthest.transform.SetParent( horizontal.farthest );
 			}
 
 			GameObject goBgFar = Resources.Load( "Background/bgFar" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgFar ) {
-				goFar = GameObject.Instantiate ( goBgFar ) as GameObject;
+				goFar = GameObject.Instantiate ( goBgFar );
 				goFar.transform.SetParent( horizontal.far );
 			}
 
 			GameObject goBgMiddle = Resources.Load( "Background/bgMiddle" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgMiddle ) {
-				goMiddle = GameObject.Instantiate ( goBgMiddle ) as GameObject;
+				goMiddle = GameObject.Instantiate ( goBgMiddle );
 				goMiddle.transform.SetParent( horizontal.middle );
 			}
 
 			GameObject goBgNear = Resources.Load( "Background/bgNear" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgNear ) {
-				goNear = GameObject.Instantiate ( goBgNear ) as GameObject;
+				goNear = GameObject.Instantiate ( goBgNear );
 				goNear.transform.SetParent( horizontal.near );
 			}
 
 			GameObject goBgNearest = Resources.Load( "Background/bgNearest" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgNearest ) {
-				goNearest = GameObject.Instantiate ( goBgNearest ) as GameObject;
+				goNearest = GameObject.Instantiate ( goBgNearest );
 				goNearest.transform.SetParent( horizontal.nearest );
 			}
 
 			GameObject goBgSky = Resources.Load( "Background/sky" + curSceneID.ToString() ) as GameObject;
 			if ( null != goBgSky ) {
-				goSky = GameObject.Instantiate ( goBgSky ) as GameObject;
+				goSky = GameObject.Instantiate ( goBgSky );
 				// The sky is parented to the camera instead of a scroller layer, so it does not
 				// move with the parallax scroll.
 				goSky.transform.SetParent( mainCamera.transform );
@@ -144,7 +144,7 @@ public class HorizontalSceneManager : MonoBehaviour {
 			
 			GameObject goCP = Resources.Load("ContentPosition/contentPostion" + curSceneID.ToString()) as GameObject;
 			if ( null != goCP ) {
-				goContentPosition = GameObject.Instantiate ( goCP ) as GameObject;
+				goContentPosition = GameObject.Instantiate ( goCP );
 				// Parenting keeps world position, so the camera-point prefab stays where it was
 				// spawned instead of taking the layer's offset.
 				goContentPosition.transform.SetParent( horizontal.middle, true );
@@ -157,7 +157,7 @@ public class HorizontalSceneManager : MonoBehaviour {
 		}
 		GameObject goP = Resources.Load("Player/player" + curSceneID.ToString()) as GameObject;
 		if ( null != goP ) {
-			goPlayer = GameObject.Instantiate ( goP ) as GameObject;
+			goPlayer = GameObject.Instantiate ( goP );
 			ctrlPlayer = goPlayer.GetComponent<PlayerController>();
 		}
 
