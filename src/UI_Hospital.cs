@@ -14,10 +14,6 @@ public class UI_Hospital : UIPanelBase
 	public float finishStayTime;
 	private Transform tranRoot;
 
-	public UI_Hospital()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -34,7 +30,7 @@ public class UI_Hospital : UIPanelBase
 			{
 				// Show() calls Init() again, so each Show adds another click listener to the same
 				// button.
-				tranRoot.Find("Image").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBtn));
+				tranRoot.Find("Image").GetComponent<Button>().onClick.AddListener(OnClickBtn);
 				tranRoot.gameObject.SetActive(true);
 			}
 		}
@@ -47,7 +43,7 @@ public class UI_Hospital : UIPanelBase
 	private void OnClickBtn()
 	{
 		// Fades alpha from its current value to 0 over 2 seconds. A second tap restarts the fade.
-		tranRoot.Find("Image").GetComponent<Image>().DOColor(new Color(1f, 1f, 1f, 0f), 2f).SetEase(Ease.Linear).OnComplete(new DG.Tweening.TweenCallback(OnTweenComplete));
+		tranRoot.Find("Image").GetComponent<Image>().DOColor(new Color(1f, 1f, 1f, 0f), 2f).SetEase(Ease.Linear).OnComplete(OnTweenComplete);
 	}
 
 	private void OnTweenComplete()

@@ -54,10 +54,6 @@ public class UI_InviteWatchMovie : UIPanelBase
 	private Transform tranMask;
 	private Animator animButterfly;
 
-	public UI_InviteWatchMovie()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -88,7 +84,7 @@ public class UI_InviteWatchMovie : UIPanelBase
 				// The DOTweenAnimation invokes onComplete only when hasOnComplete is true, so it
 				// is forced on before the listener is added.
 				tranMask.GetComponent<DOTweenAnimation>().hasOnComplete = true;
-				tranMask.GetComponent<DOTweenAnimation>().onComplete.AddListener(new UnityEngine.Events.UnityAction(OnMaskTweenComplete));
+				tranMask.GetComponent<DOTweenAnimation>().onComplete.AddListener(OnMaskTweenComplete);
 				animButterfly = tranButterfly.GetComponent<Animator>();
 				// The butterfly state lasts exactly one pass of the first clip in the controller.
 				// An empty clip array throws here and is caught below.

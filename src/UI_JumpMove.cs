@@ -20,10 +20,6 @@ public class UI_JumpMove : UIPanelBase
 	private bool isJumping;
 	private bool isFirstJump;
 
-	public UI_JumpMove()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -41,7 +37,7 @@ public class UI_JumpMove : UIPanelBase
 				isJumping = false;
 				isFirstJump = true;
 				goTips = tranRoot.Find("txt").gameObject;
-				tranRoot.Find("img").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBtn));
+				tranRoot.Find("img").GetComponent<Button>().onClick.AddListener(OnClickBtn);
 				tranSuccess = tranRoot.Find("imgSuccess");
 				tranFail = tranRoot.Find("imgFail");
 				tranRoot.gameObject.SetActive(true);
@@ -67,11 +63,11 @@ public class UI_JumpMove : UIPanelBase
 		{
 			goTips.SetActive(false);
 			HorizontalGroupManager.instance.NotifyCloseUI(false);
-			HorizontalGroupManager.instance.PlayerJump(new Action(OnJumpFinish));
+			HorizontalGroupManager.instance.PlayerJump(OnJumpFinish);
 		}
 		else
 		{
-			HorizontalGroupManager.instance.PlayerJump(new Action(OnJumpFinish));
+			HorizontalGroupManager.instance.PlayerJump(OnJumpFinish);
 		}
 	}
 

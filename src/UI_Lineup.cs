@@ -31,10 +31,6 @@ public class UI_Lineup : UIPanelBase
 	private bool isChatFinish;
 	private bool isCanClick;
 
-	public UI_Lineup()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -63,7 +59,7 @@ public class UI_Lineup : UIPanelBase
 				txtBoy = tranBoyTalk.Find("Text").GetComponent<Text>();
 				tranGirlTalk = tranRoot.Find("girltalk");
 				txtGirl = tranGirlTalk.Find("Text").GetComponent<Text>();
-				tranRoot.Find("bg").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBg));
+				tranRoot.Find("bg").GetComponent<Button>().onClick.AddListener(OnClickBg);
 				// The first line appears on its own after 2 seconds.
 				StartCoroutine(WaitForShowChat());
 				tranRoot.gameObject.SetActive(true);

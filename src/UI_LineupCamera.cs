@@ -28,10 +28,6 @@ public class UI_LineupCamera : UIPanelBase
 	private int cameraImageNumber;
 	private bool isFinish;
 
-	public UI_LineupCamera()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -52,10 +48,10 @@ public class UI_LineupCamera : UIPanelBase
 				tranZeroToOne = tranRoot.Find("flash0to1");
 				animOneToZero = tranOneToZero.GetComponent<DOTweenAnimation>();
 				animOneToZero.hasOnComplete = true;
-				animOneToZero.onComplete.AddListener(new UnityEngine.Events.UnityAction(OnCompleteOneToZero));
+				animOneToZero.onComplete.AddListener(OnCompleteOneToZero);
 				animZeroToOne = tranZeroToOne.GetComponent<DOTweenAnimation>();
 				animZeroToOne.hasOnComplete = true;
-				animZeroToOne.onComplete.AddListener(new UnityEngine.Events.UnityAction(OnCompleteZeroToOne));
+				animZeroToOne.onComplete.AddListener(OnCompleteZeroToOne);
 				tranCamera = tranRoot.Find("camera");
 				lstCameraImg = new List<GameObject>();
 				// The camera children must be named "1" to "3", and they are stored at indexes 0
@@ -65,7 +61,7 @@ public class UI_LineupCamera : UIPanelBase
 				{
 					lstCameraImg.Add(tranCamera.Find(i.ToString()).gameObject);
 				}
-				tranCamera.Find("btn").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBtn));
+				tranCamera.Find("btn").GetComponent<Button>().onClick.AddListener(OnClickBtn);
 				tranBoyTalk = tranRoot.Find("boytalk");
 				txtBoyTalk = tranBoyTalk.Find("Text").GetComponent<Text>();
 				tranWriterTalk = tranRoot.Find("writertalk");

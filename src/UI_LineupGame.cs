@@ -22,10 +22,6 @@ public class UI_LineupGame : UIPanelBase
 	private Transform tranGirlTalk;
 	private bool isCanClick;
 
-	public UI_LineupGame()
-	{
-	}
-
 	private void Init()
 	{
 		try
@@ -41,18 +37,18 @@ public class UI_LineupGame : UIPanelBase
 			else
 			{
 				btnChat = tranRoot.Find("chat").GetComponent<Button>();
-				btnChat.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickChat));
+				btnChat.onClick.AddListener(OnClickChat);
 				btnStart = tranRoot.Find("btn").GetComponent<Button>();
-				btnStart.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBtnStart));
+				btnStart.onClick.AddListener(OnClickBtnStart);
 				tranFail = tranRoot.Find("restart");
-				tranFail.Find("btn").GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickBtn));
+				tranFail.Find("btn").GetComponent<Button>().onClick.AddListener(OnClickBtn);
 				tranBoyTalk = tranRoot.Find("chat/boytalk");
 				tranGirlTalk = tranRoot.Find("chat/girltalk");
 				// The mini-game is optional. Without it, Start and restart only toggle the UI.
 				if (null != minigame)
 				{
 					minigame.OnInit();
-					minigame.RegisterGameover(new Action<bool>(OnGameOver));
+					minigame.RegisterGameover(OnGameOver);
 				}
 				tranRoot.gameObject.SetActive(true);
 			}
