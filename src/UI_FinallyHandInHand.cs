@@ -122,8 +122,8 @@ public class UI_FinallyHandInHand : UIPanelBase
 
 			isPlayMusic = false;
 			status = HandStatus.Playing;
-			var animators = tranRoot.Find("anim").GetComponent<Animator>();
-			var animations = animators.runtimeAnimatorController.animationClips;
+			var animator = tranRoot.Find("anim").GetComponent<Animator>();
+			var animations = animator.runtimeAnimatorController.animationClips;
 			for (int i = 0; i < animations.Length; ++i)
 			{
 				// The Playing phase lasts the sum of every clip on the anim animator. For example,

@@ -46,7 +46,7 @@ public class UI_PublishFiction : UIPanelBase
 
     private Transform tranBlackMask = null;
     private Text txtMaskTips = null;
-    private Transform imgLike = null;
+    private Transform tranLike = null;
 
     private Transform tranSleep = null;
     private Button btnRing = null;
@@ -171,7 +171,7 @@ public class UI_PublishFiction : UIPanelBase
 
             tranBlackMask = tranRoot.Find("blackmask");
             txtMaskTips = tranBlackMask.Find("txt").GetComponent<Text>();
-            imgLike = tranBlackMask.Find("like");
+            tranLike = tranBlackMask.Find("like");
 
             tranSleep = tranRoot.Find("boysleep");
             btnRing = tranSleep.Find("ring").GetComponent<Button>();
@@ -352,7 +352,7 @@ public class UI_PublishFiction : UIPanelBase
             txtMaskTips.gameObject.SetActive(false);
             tranBlackMask.gameObject.SetActive(true);
             yield return new WaitForSeconds(0.8f);
-            imgLike.gameObject.SetActive(true);
+            tranLike.gameObject.SetActive(true);
             yield return new WaitForSeconds(2f);
             tranBlackMask.gameObject.SetActive(false);
         }
@@ -360,7 +360,7 @@ public class UI_PublishFiction : UIPanelBase
         {
             txtMaskTips.text = strContent;
             txtMaskTips.gameObject.SetActive(true);
-            imgLike.gameObject.SetActive(false);
+            tranLike.gameObject.SetActive(false);
             tranBlackMask.gameObject.SetActive(true);
             yield return new WaitForSeconds(2f);
             tranBlackMask.gameObject.SetActive(false);
