@@ -79,7 +79,7 @@ public class UI_PrintFiction : UIPanelBase
     private bool isFinish;
     private Button btnPrint;
     private Text txtPrint;
-    private Transform tranGird;
+    private Transform tranGrid;
     private List<PrintBook> lstPrints;
     private Text txtTime;
     private float fCurLeftTime;
@@ -203,13 +203,13 @@ public class UI_PrintFiction : UIPanelBase
             btnPrint.onClick.AddListener(OnClickPrintStart);
             txtPrint = tranRoot.Find("btnprint/txt").GetComponent<Text>();
             txtPrint.text = startPrint;
-            tranGird = tranRoot.Find("printgroup");
+            tranGrid = tranRoot.Find("printgroup");
             lstPrints = new List<PrintBook>();
             // Page objects under printgroup must be named "1" to childCount; if a name is missing,
             // Find returns null and the constructor throws into the catch below.
-            for (int i = 1; i <= tranGird.childCount; i++)
+            for (int i = 1; i <= tranGrid.childCount; i++)
             {
-                Transform tranItem = tranGird.Find(i.ToString());
+                Transform tranItem = tranGrid.Find(i.ToString());
                 PrintBook item = new PrintBook(i, tranItem, OnClickPrintItem);
                 lstPrints.Add(item);
             }
