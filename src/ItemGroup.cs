@@ -32,9 +32,9 @@ public class ItemGroup : MonoBehaviour {
         // can return the same pick.
         System.Random random = new System.Random();
         int index = random.Next(0, lstRandomUI.Count);
-        int staff = lstRandomUI[index];
+        int uiIndex = lstRandomUI[index];
      
-        return groupUI[staff];
+        return groupUI[uiIndex];
     }
 
     /// <summary>
@@ -51,9 +51,9 @@ public class ItemGroup : MonoBehaviour {
 
         System.Random random = new System.Random();
         int index = random.Next(0, lstNoRepeatRandomUI.Count);
-        int staff = lstNoRepeatRandomUI[index];
+        int uiIndex = lstNoRepeatRandomUI[index];
         lstNoRepeatRandomUI.RemoveAt(index);
-        return groupUI[staff];
+        return groupUI[uiIndex];
     }
 
     /// <summary>
