@@ -114,11 +114,11 @@ public class PageView :MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragH
         float offset = Mathf.Abs(lstPosition[index] - curPos);
         for (int i = 1; i < lstPosition.Count; i++)
         {
-            float temp = Mathf.Abs(lstPosition[i] - curPos);
-            if (temp < offset)
+            float curOffset = Mathf.Abs(lstPosition[i] - curPos);
+            if (curOffset < offset)
             {
                 index = i;
-                offset = temp;
+                offset = curOffset;
             }
         }
         SetPageIndex(index);

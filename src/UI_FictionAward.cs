@@ -115,11 +115,11 @@ public class UI_FictionAward : UIPanelBase
         // second color. If they add up to less than the roll, the last color is used, and an empty
         // list throws.
         float fRandom = Random.Range(0f, 1f);
-        float fTemp = 0;
+        float fTotalProbability = 0;
         for (int i = 0; i < colorDatas.Count; i++)
         {
-            fTemp += colorDatas[i].probability;
-            if (fRandom <= fTemp)
+            fTotalProbability += colorDatas[i].probability;
+            if (fRandom <= fTotalProbability)
             {
                 return colorDatas[i].color;
             }
