@@ -99,9 +99,9 @@ public class HorizontalMenu : MonoBehaviour {
 			// removes one day each half second.
 			fTempTime += Time.deltaTime * speed;
 			if (1.0f <= fTempTime) {
-				int nSec = (int)fTempTime;
-				fTempTime -= nSec;
-				totalNumber -= nSec;
+				int nDays = (int)fTempTime;
+				fTempTime -= nDays;
+				totalNumber -= nDays;
 				// The countdown stops at the target set by NotifyCalculate and never goes below
 				// it, even after a large frame step.
 				if (totalNumber <= curTotalNumber) {
