@@ -286,7 +286,7 @@ public class CreateController : MonoBehaviour, ICreateListener
     {
         isPopNow = true;
         var tmpGo = GameObject.Instantiate(popInfoGo);
-        tmpGo.GetComponentInChildren<Text>().text = inStr.ToString();
+        tmpGo.GetComponentInChildren<Text>().text = inStr;
 
         tmpGo.transform.SetParent(transform, false);
 
@@ -406,22 +406,21 @@ public class CreateController : MonoBehaviour, ICreateListener
     public void GameOver()
     {
         gameOverGo.SetActive(true);
-        string tmpStr = string.Empty;
-        var isSuccess = CheckFail(ref tmpStr);
-        gameOverGo.GetComponent<GameOverCtrl>().setCotnent(tmpStr, isSuccess);
+        string resultText = string.Empty;
+        var isFail = CheckFail(ref resultText);
+        gameOverGo.GetComponent<GameOverCtrl>().setCotnent(resultText, isFail);
     }
 
     /// <summary>
-    /// Despite its name, this returns true when the goals were not met, and that value is passed on
-    /// as isSuccess.
+    /// Returns true when the goals were not met, and that value is passed on as isFail.
     /// </summary>
     public bool CheckFail(ref string retText)
     {
         var isFail = false;
         // Every part up to and including the current one must reach 100 progress.
-        var tmpAddIndex = currentPart + 1;
+        var partCount = currentPart + 1;
         retText = string.Empty;
-        for (int i = 0; i < tmpAddIndex; i++)
+        for (int i = 0; i < partCount; i++)
         {
             if (myNovelPartList[i].Process < 100)
             {
@@ -469,7 +468,7 @@ public class CreateController : MonoBehaviour, ICreateListener
 
         if (this.currentPart == 2)
         {
-            for (int i = 0; i < tmpAddIndex; i++)
+            for (int i = 0; i < partCount; i++)
             {
                 if (myNovelPartList[i].Rank < 2)
                 {
@@ -487,7 +486,7 @@ public class CreateController : MonoBehaviour, ICreateListener
 
         if (this.currentPart == 3)
         {
-            for (int i = 0; i < tmpAddIndex; i++)
+            for (int i = 0; i < partCount; i++)
             {
                 if (myNovelPartList[i].Rank < 3)
                 {
