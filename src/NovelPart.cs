@@ -46,13 +46,13 @@ public class NovelPart : MonoBehaviour
             // Example: at rank 0 (threshold 25), setting 30 moves to rank 1 and leaves 5/35.
             if (Rank < qualityList.Count - 1 && quality >= qualityList[Rank])
             {
-                var tmp = quality - qualityList[Rank];
+                var overflow = quality - qualityList[Rank];
                 Rank++;
-                Quality = tmp;
+                Quality = overflow;
             }
             else
             {
-                qualityImg.fillAmount = (float)quality / (float)qualityList[Rank];
+                qualityImg.fillAmount = (float)quality / qualityList[Rank];
                 qualityText.text = quality.ToString() + "/" + qualityList[Rank].ToString();
             }
 
