@@ -357,15 +357,13 @@ public class CardGameController : MonoBehaviour, ICardListener
         Transform bg1 = transform.Find("bg/head/day/bg1");
         for (int i = 0; i < bg1.childCount; i++)
         {
-            Transform temp = bg1.Find(i.ToString());
-            lstDayTenNum.Add(temp.gameObject);
+            lstDayTenNum.Add(bg1.Find(i.ToString()).gameObject);
         }
         lstDayOneNum = new List<GameObject>();
         Transform bg2 = transform.Find("bg/head/day/bg2");
         for (int i = 0; i < bg2.childCount; i++)
         {
-            Transform temp = bg2.Find(i.ToString());
-            lstDayOneNum.Add(temp.gameObject);
+            lstDayOneNum.Add(bg2.Find(i.ToString()).gameObject);
         }
 
         // Assigning through the property fills the text, max label and effects. Fear and Angry get
@@ -395,8 +393,7 @@ public class CardGameController : MonoBehaviour, ICardListener
         // Operate-count children are named from "1", matching index sum - 1 in RefreshNumber.
         for (int i = 1; i <= father.childCount; i++)
         {
-            Transform tempTran = father.Find(i.ToString());
-            lstOptNum.Add(tempTran.gameObject);
+            lstOptNum.Add(father.Find(i.ToString()).gameObject);
         }
 
         DOTweenAnimation daycd = dayCDRoot.GetComponent<DOTweenAnimation>();
@@ -684,8 +681,7 @@ public class CardGameController : MonoBehaviour, ICardListener
         // the right entries.
         for (var i = indexList.Count - 1; i >= 0; i--)
         {
-            int tmpIndex = indexList[i];
-            myBuildCardStructList.RemoveAt(tmpIndex);
+            myBuildCardStructList.RemoveAt(indexList[i]);
         }
     }
 
@@ -949,7 +945,7 @@ public class CardGameController : MonoBehaviour, ICardListener
         }
         // Fraction of the stage's scenario cards seen so far, e.g. 3 of 5 gives 0.6. A zero
         // eachStageNumber skips the update instead of dividing by zero.
-        scenarioSlider.fillAmount = (float)scenarioCardAppearNumber / (float)eachStageNumber;
+        scenarioSlider.fillAmount = (float)scenarioCardAppearNumber / eachStageNumber;
     }
 
     private void PlayEffectReduceStageNumber()
