@@ -623,10 +623,9 @@ public class WorkController : MonoBehaviour, IWorkListener
         // 检查按钮可点性
         for (int i = 0; i < chooseBtnList.Count; i++)
         {
-            int tmp = i;
-            if (!chooseCard.CheckClickable(tmp))
+            if (!chooseCard.CheckClickable(i))
             {
-                chooseBtnList[tmp].interactable = false;
+                chooseBtnList[i].interactable = false;
             }
         }
 
@@ -927,7 +926,6 @@ public class WorkController : MonoBehaviour, IWorkListener
             }
             if (nGroupIndex * CardShowGroupItem.totalCount + nItemIndex < cardFather.chooseCardList.Count)
             {
-                var card = cardFather.chooseCardList[nItemIndex];
                 txtCardDesc.text = "确定要选这个吗？选了就不能换哦~";
             }
         }
@@ -946,7 +944,6 @@ public class WorkController : MonoBehaviour, IWorkListener
             }
             if (nGroupIndex * CardShowGroupItem.totalCount + nItemIndex < lstAllNoScenarioCard.Count)
             {
-                var card = lstAllNoScenarioCard[nItemIndex];
                 txtCardDesc.text = "确定要删除吗？不能后悔哦~";
             }
         }
@@ -1174,24 +1171,24 @@ public class WorkController : MonoBehaviour, IWorkListener
             isFinished = true;
 
             //------Tips------
-            string strTemp = string.Empty;
+            string strSuccess = string.Empty;
             if (isSuccess)
             {
                 if (cardFather.xiaojiejieStar <= 2)
                 {
-                    strTemp = "职场如战场，终不是我久留之地。";
+                    strSuccess = "职场如战场，终不是我久留之地。";
                 }
                 else if (cardFather.xiaojiejieStar <= 4)
                 {
-                    strTemp = "今日一惜别，有缘千里会。";
+                    strSuccess = "今日一惜别，有缘千里会。";
                 }
                 else
                 {
-                    strTemp = "人之所以逃避，是假装可以不痛苦。";
+                    strSuccess = "人之所以逃避，是假装可以不痛苦。";
                 }
             }
             UMengSDKManager.AddLevelEndEvent(SingletonForMono<GameScene>.Instance.sceneID, season + 1, isSuccess);
-            UI_End.RefreshNextScene(GameScene.SceneType.Normal, "home", 6, false, isSuccess, strTips, strTemp, OnEndSuccess);
+            UI_End.RefreshNextScene(GameScene.SceneType.Normal, "home", 6, false, isSuccess, strTips, strSuccess, OnEndSuccess);
             transform.Find("EndPopup").gameObject.SetActive(true);
         }
     }
@@ -1271,8 +1268,7 @@ public class WorkController : MonoBehaviour, IWorkListener
                 AutoDraw();
                 break;
             case WORK_EVENT_TYPE.CHANGE_OPERATE_CARD_LENGTH:
-                var length = param as ChangeLengthObj;
-                ChangeOperateCardNum(length.length);
+                ChangeOperateCardNum((param as ChangeLengthObj).length);
                 break;
             case WORK_EVENT_TYPE.DEL_CARD:
                 DelCardFromGame();
@@ -1539,14 +1535,14 @@ public class WorkController : MonoBehaviour, IWorkListener
                 break;
             case Work_Value_Type.HeartMax:
                 maxHeart += (int)inPara.modifyValue;
-                heartSlider.maxValue = (float)maxHeart;
+                heartSlider.maxValue = maxHeart;
                 // Reassigning re-clamps mood to the new max and refreshes "x/max".
                 Heart = Heart;
 
                 break;
             case Work_Value_Type.ResetHeartMax:
                 maxHeart = (int)inPara.modifyValue;
-                heartSlider.maxValue = (float)maxHeart;
+                heartSlider.maxValue = maxHeart;
                 Heart = maxHeart;
                 break;
             case Work_Value_Type.ResetDay:
