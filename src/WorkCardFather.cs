@@ -178,7 +178,7 @@ public class WorkCardFather : MonoBehaviour , IWorkListener
 	//实例化父对象
 	public GameObject BuildCard(GameObject inGo)
 	{
-		GameObject go = (GameObject)GameObject.Instantiate (inGo);
+		GameObject go = GameObject.Instantiate (inGo);
 
 		go.transform.SetParent (this.transform, false);
 		go.transform.localPosition = Vector3.zero;
