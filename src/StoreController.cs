@@ -105,8 +105,7 @@ public class StoreController : BaseCreateCard
         }
         for (int i = 0; i < reloadCardNum; i++)
         {
-            int index = i;
-            ActuallyReload(index);
+            ActuallyReload(i);
         }
     }
     private void ActuallyReload(int inIndex)
