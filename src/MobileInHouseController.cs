@@ -55,16 +55,16 @@ public class MobileInHouseController : MonoBehaviour
         switch (ctrlCardGame.myGameStage)
         {
             case GameStage.Deny:
-                inputController.ORIGINAL_TEXT = contentList[0].ToString();
+                inputController.ORIGINAL_TEXT = contentList[0];
                 break;
             case GameStage.Fear:
-                inputController.ORIGINAL_TEXT = contentList[1].ToString();
+                inputController.ORIGINAL_TEXT = contentList[1];
                 break;
             case GameStage.Angry:
-                inputController.ORIGINAL_TEXT = contentList[2].ToString();
+                inputController.ORIGINAL_TEXT = contentList[2];
                 break;
             case GameStage.Peace:
-                inputController.ORIGINAL_TEXT = contentList[3].ToString();
+                inputController.ORIGINAL_TEXT = contentList[3];
                 break;
             default:
                 // Any other stage has no message, so the phone closes immediately.
