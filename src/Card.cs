@@ -394,8 +394,8 @@ public class DissmissObject : UnityEngine.Object
 {
 	public int index;
 	
-	public DissmissObject(int _i)
+	public DissmissObject(int _index)
 	{
-		index = _i;
+		index = _index;
 	}
 }
