@@ -32,7 +32,7 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 
 	private YearOnePetingGameController grandFather;
 
-	private int targetScore;
+	private int displayScore;
 
 	public System.Collections.Generic.List<UnityEngine.UI.Image> operateTimeList;
 
@@ -89,9 +89,9 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		// targetScore is the displayed value. It moves one point toward Score each frame after the
+		// displayScore is the displayed value. It moves one point toward Score each frame after the
 		// clickTimer delay, and the timer is not reset between steps.
-		if (this.targetScore == this.Score)
+		if (this.displayScore == this.Score)
 		{
 			this.timer = 0f;
 		}
@@ -100,15 +100,15 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 			this.timer += UnityEngine.Time.deltaTime;
 			if (this.timer >= this.clickTimer)
 			{
-				if (this.targetScore > this.Score)
+				if (this.displayScore > this.Score)
 				{
-					this.targetScore--;
+					this.displayScore--;
 				}
 				else
 				{
-					this.targetScore++;
+					this.displayScore++;
 				}
-				this.scoreText.text = this.targetScore.ToString();
+				this.scoreText.text = this.displayScore.ToString();
 			}
 		}
 	}
@@ -145,7 +145,7 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 			// the upper bound, so touch alone never ends the game.
 			this.Score = UnityEngine.Random.Range(30, 80);
 			this.eggAnimator.SetTrigger("touch");
-			int currentOperateTime = this.CurrentOperateTime++;
+			this.CurrentOperateTime++;
 			this.OnDisableBtnInteractive();
 			if (this.maxScore <= this.Score)
 			{
@@ -175,7 +175,7 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 			// The change is from -16 to +15; the Score setter clamps the result to 0–100.
 			this.Score += UnityEngine.Random.Range(-16, 16);
 			this.eggAnimator.SetTrigger("music");
-			int currentOperateTime = this.CurrentOperateTime++;
+			this.CurrentOperateTime++;
 			this.OnDisableBtnInteractive();
 			if (this.maxScore <= this.Score)
 			{
@@ -204,7 +204,7 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 		{
 			this.Score += 2;
 			this.eggAnimator.SetTrigger("shower");
-			int currentOperateTime = this.CurrentOperateTime++;
+			this.CurrentOperateTime++;
 			this.OnDisableBtnInteractive();
 			if (this.maxScore <= this.Score)
 			{
