@@ -50,8 +50,7 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		set
 		{
 			// Money is floored at zero, so a purchase never shows a negative balance.
-			int num = (value <= 0) ? 0 : value;
-			this.money = num;
+			this.money = (value <= 0) ? 0 : value;
 			this.moneyText.text = this.money.ToString();
 		}
 	}
@@ -66,8 +65,7 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		set
 		{
 			// Capped at maxValue only; EatValue and CleanValue have no lower bound here.
-			int num = (value <= this.maxValue) ? value : this.maxValue;
-			this.valueList[0] = num;
+			this.valueList[0] = (value <= this.maxValue) ? value : this.maxValue;
 			this.eatValueText.text = this.GetStrangeShape(this.valueList[0]);
 		}
 	}
@@ -80,8 +78,7 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		}
 		set
 		{
-			int num = (value <= this.maxValue) ? value : this.maxValue;
-			this.valueList[1] = num;
+			this.valueList[1] = (value <= this.maxValue) ? value : this.maxValue;
 			this.cleanValueText.text = this.GetStrangeShape(this.valueList[1]);
 		}
 	}
@@ -94,8 +91,7 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		}
 		set
 		{
-			int num = (value <= this.maxValue) ? value : this.maxValue;
-			this.valueList[2] = num;
+			this.valueList[2] = (value <= this.maxValue) ? value : this.maxValue;
 			// Mood is the only stat floored at zero, because eating chicken or chips lowers it.
 			if (this.valueList[2] < 0)
 			{
@@ -197,7 +193,7 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		SingletonForMono<AudioManager>.Instance.PlayUISound(AudioConfig.egButton, 0.5f);
 		if (this.CheckMoney(20))
 		{
-			int cleanValue = this.CleanValue++;
+			this.CleanValue++;
 			this.MoodValue++;
 			this.Money -= 20;
 			this.TriggerAnimation("shower");
@@ -241,22 +237,22 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 		// eating +1, mood -1.
 		if (index == 0 && this.CheckMoney(50))
 		{
-			int eatValue = this.EatValue++;
+			this.EatValue++;
 			this.MoodValue -= 2;
 			this.Money -= 50;
 			this.TriggerAnimation("eatChicken");
 		}
 		else if (index == 1 && this.CheckMoney(40))
 		{
-			int eatValue2 = this.EatValue++;
-			int moodValue = this.MoodValue++;
+			this.EatValue++;
+			this.MoodValue++;
 			this.Money -= 40;
 			this.TriggerAnimation("drink");
 		}
 		else if (index == 2 && this.CheckMoney(30))
 		{
-			int eatValue3 = this.EatValue++;
-			int moodValue2 = this.MoodValue--;
+			this.EatValue++;
+			this.MoodValue--;
 			this.Money -= 30;
 			this.TriggerAnimation("eatChip");
 		}
@@ -360,16 +356,16 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 	{
 		// The sum reaches 15 only when all three stats are at the level-1 cap of 5. At level 0 the
 		// sum is at most 9, which falls in the 6–9 tier.
-		int num = this.EatValue + this.CleanValue + this.MoodValue;
-		if (15 <= num)
+		int sum = this.EatValue + this.CleanValue + this.MoodValue;
+		if (15 <= sum)
 		{
 			this.grandFather.SetPetingParam(3, 10, 1);
 		}
-		else if (10 <= num)
+		else if (10 <= sum)
 		{
 			this.grandFather.SetPetingParam(2, 8, 1);
 		}
-		else if (6 <= num)
+		else if (6 <= sum)
 		{
 			this.grandFather.SetPetingParam(1, 5, 1);
 		}
