@@ -167,10 +167,10 @@ public class YearOneJulyController : UnityEngine.MonoBehaviour
 		this.chargeMoneyBtn.interactable = false;
 		// The int Range upper bound is exclusive, so +1 makes the configured maximum reachable.
 		// Each gain is then multiplied by radioValue.
-		int num = UnityEngine.Random.Range(this.cmAddAttackMin, this.cmAddAttackMax + 1);
-		int num2 = UnityEngine.Random.Range(this.cmAddBloodMin, this.cmAddBloodMax + 1);
-		this.Attack += num * this.radioValue;
-		this.Blood += num2 * this.radioValue;
+		int addAttack = UnityEngine.Random.Range(this.cmAddAttackMin, this.cmAddAttackMax + 1);
+		int addBlood = UnityEngine.Random.Range(this.cmAddBloodMin, this.cmAddBloodMax + 1);
+		this.Attack += addAttack * this.radioValue;
+		this.Blood += addBlood * this.radioValue;
 		this.score = this.Attack * 5 + this.Blood;
 		this.ChargeMoneyUpdate();
 	}
