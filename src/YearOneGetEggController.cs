@@ -81,14 +81,14 @@ public class YearOneGetEggController : UnityEngine.MonoBehaviour
 		this.btnOneDraw.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnOneDraw));
 		this.btnTenDraw.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnTenDraw));
 		this.btnBg.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnBg));
-		UnityEngine.Transform transform = this.goNormal.transform.Find("rili/sign");
-		int childCount = transform.childCount;
+		UnityEngine.Transform signRoot = this.goNormal.transform.Find("rili/sign");
+		int childCount = signRoot.childCount;
 		this.lstSign = new System.Collections.Generic.List<UnityEngine.GameObject>();
 		// Sign markers are child objects named "1".."n" in order, looked up by name rather than by
 		// sibling index.
 		for (int i = 1; i <= childCount; i++)
 		{
-			this.lstSign.Add(transform.Find(i.ToString()).gameObject);
+			this.lstSign.Add(signRoot.Find(i.ToString()).gameObject);
 		}
 		this.fGetEggAnimLen = this.goLottery.GetComponent<UnityEngine.Animator>().runtimeAnimatorController.animationClips[0].length;
 		this.fEggAwardAnimLen = this.goAward.GetComponent<UnityEngine.Animator>().runtimeAnimatorController.animationClips[0].length;
@@ -165,7 +165,7 @@ public class YearOneGetEggController : UnityEngine.MonoBehaviour
 		}
 		// Single draws are random only through the 8th draw; from the 9th single draw on, the egg
 		// is guaranteed.
-		int num = ++this.nDrawOneTime;
+		this.nDrawOneTime++;
 		this.nDiamondNumber -= this.costDiamond;
 		this.txtDiamond.text = this.nDiamondNumber.ToString();
 		this.goNormal.SetActive(false);
@@ -205,8 +205,8 @@ public class YearOneGetEggController : UnityEngine.MonoBehaviour
 		SingletonForMono<AudioManager>.Instance.PlayUISound(AudioConfig.egLotteryStart, 0.5f);
 		// A result is drawn from 0 to 100/awardProbability - 1 and only 0 wins. For example, 20%
 		// gives 0–4, one in five. awardProbability must be 1–100; 0 causes a division error.
-		int num = UnityEngine.Random.Range(0, 100 / this.awardProbability);
-		if (num == 0 || !isNeedRandom)
+		int draw = UnityEngine.Random.Range(0, 100 / this.awardProbability);
+		if (draw == 0 || !isNeedRandom)
 		{
 			this.isGetEgg = true;
 		}
