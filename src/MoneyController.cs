@@ -62,17 +62,17 @@ public class MoneyController: MonoBehaviour,IListener {
 		passedDay = passedDay + 1;
 
 		int tmpValue = 0;
-		foreach (var moneyDegreeEventList in myMoneyDegreeEventList)
+		foreach (var moneyDegreeEvent in myMoneyDegreeEventList)
 		{
 			// tmpValue sums the degreeValue of each event's current level. For example, level 2
 			// here gives -2.
-			tmpValue += moneyDegreeEventList.degreeList[moneyDegreeEventList.CurrentIndex].degreeValue;
+			tmpValue += moneyDegreeEvent.degreeList[moneyDegreeEvent.CurrentIndex].degreeValue;
 		}
 
-		foreach (var moneyIntervalEvnetName in myMoneyEventList){
+		foreach (var moneyIntervalEvent in myMoneyEventList){
 			// interval must be nonzero, because it is used as a modulus.
-			if(passedDay % moneyIntervalEvnetName.interval == 0){
-				myBoard.myUIFather.MoneyInfoPopup(moneyIntervalEvnetName.name + " " + moneyIntervalEvnetName.value.ToString());
+			if(passedDay % moneyIntervalEvent.interval == 0){
+				myBoard.myUIFather.MoneyInfoPopup(moneyIntervalEvent.name + " " + moneyIntervalEvent.value.ToString());
 			}
 		}
 		//遍历每个时间间隔，符合的发送消息
