@@ -73,9 +73,7 @@ public class UIPopupBase : MonoBehaviour
         List<CardAnswerEffectStruct> myEffect = inAnswerStruct.effect;
         for (var i = 0; i < myEffect.Count; ++i)
         {
-            var eff = myEffect[i];
-            int myIndex = i;
-            SinglePreProcess(myIndex, ref inAnswerStruct);
+            SinglePreProcess(i, ref inAnswerStruct);
         }
     }
 
