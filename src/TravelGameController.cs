@@ -1068,9 +1068,9 @@ public class TravelGameController : MonoBehaviour
             }
         }
 
-        totalHandsome = totalHandsome <= 5 ? totalHandsome : 5;
-        totalCute = totalCute <= 5 ? totalCute : 5;
-        totalSecure = totalSecure <= 5 ? totalSecure : 5;
+        totalHandsome = totalHandsome <= starMaxCount ? totalHandsome : starMaxCount;
+        totalCute = totalCute <= starMaxCount ? totalCute : starMaxCount;
+        totalSecure = totalSecure <= starMaxCount ? totalSecure : starMaxCount;
 
         for (int i = 0; i < lstHandsomeStar.Count; i++)
         {
@@ -1529,7 +1529,7 @@ public class TravelGameController : MonoBehaviour
             if (!isInGroove)
             {
                 picture.SetOriPosition();
-                TtyShowStarInAlbum(picture);
+                TryShowStarInAlbum(picture);
             }
             noticeFrame.gameObject.SetActive(false);
         }
@@ -1574,7 +1574,7 @@ public class TravelGameController : MonoBehaviour
             if (null != pictureShowing)
             {
                 pictureShowing.ResetShowOriPosition();
-                TtyShowStarInAlbum(pictureShowing);
+                TryShowStarInAlbum(pictureShowing);
                 pictureShowing = null;
             }
             btnClosePicture.gameObject.SetActive(true);
@@ -1673,7 +1673,7 @@ public class TravelGameController : MonoBehaviour
         }
     }
 
-    void TtyShowStarInAlbum(Picture picture)
+    void TryShowStarInAlbum(Picture picture)
     {
         if (PicturePosition.InAlbum != picture.positionStatus)
             return;
@@ -1686,7 +1686,7 @@ public class TravelGameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the album cell's stars while its picture is being dragged or shown; TtyShowStarInAlbum
+    /// Hides the album cell's stars while its picture is being dragged or shown; TryShowStarInAlbum
     /// puts them back.
     /// </summary>
     void TryHideStarInAlbum(Picture picture)
