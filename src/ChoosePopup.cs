@@ -70,9 +70,9 @@ public class ChoosePopup : UIPopupBase
     /// <summary>
     /// Single-button form: only the first button stays visible, and it just closes the popup.
     /// </summary>
-    public void Init(string _conent, string _buttonInfo)
+    public void Init(string _content, string _buttonInfo)
     {
-        contentText.text = _conent;
+        contentText.text = _content;
         chooseBtnList.ForEach(x => x.gameObject.SetActive(false));
         chooseBtnList[0].gameObject.SetActive(true);
         chooseBtnList[0].onClick.AddListener(Close);

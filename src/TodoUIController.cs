@@ -103,9 +103,9 @@ public class TodoUIController : MonoBehaviour,IListener {
         myBoard.myTodoController.AddCouldThingToTodoList(_couldThing);
     }
     
-    public void ChildDelete(int chindIndex)
+    public void ChildDelete(int childIndex)
     {
-        myBoard.myTodoController.DeleteTodoList(chindIndex);
+        myBoard.myTodoController.DeleteTodoList(childIndex);
     }
     public void ChildMoveTop(int childIndex)
     {
