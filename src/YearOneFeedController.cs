@@ -157,10 +157,10 @@ public class YearOneFeedController : UnityEngine.MonoBehaviour
 
 	private void Start()
 	{
-		this.eatBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.EatBtnClick));
-		this.cleanBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.CleanBtnClick));
-		this.touchBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.TouchBtnClick));
-		this.backBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BackBtnClick));
+		this.eatBtn.onClick.AddListener(this.EatBtnClick);
+		this.cleanBtn.onClick.AddListener(this.CleanBtnClick);
+		this.touchBtn.onClick.AddListener(this.TouchBtnClick);
+		this.backBtn.onClick.AddListener(this.BackBtnClick);
 		for (int i = 0; i < this.eatStaffBtnList.Count; i++)
 		{
 			// Copies the loop index so each button's closure keeps its own value instead of the

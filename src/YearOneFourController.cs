@@ -116,9 +116,9 @@ public class YearOneFourController : UnityEngine.MonoBehaviour
 	private void Start()
 	{
 		this.isFinish = false;
-		this.touchBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ClickTouch));
-		this.musicBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ClickMusic));
-		this.showerBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ClickShower));
+		this.touchBtn.onClick.AddListener(this.ClickTouch);
+		this.musicBtn.onClick.AddListener(this.ClickMusic);
+		this.showerBtn.onClick.AddListener(this.ClickShower);
 		this.scoreText.text = this.Score.ToString();
 		this.CurrentOperateTime = 0;
 		// The clip indices 1–3 must match the touch, music and shower clips in the animator's clip

@@ -77,10 +77,10 @@ public class YearOneGetEggController : UnityEngine.MonoBehaviour
 		this.nDrawOneTime = 0;
 		this.nSignInCount = 0;
 		this.nDiamondNumber = 0;
-		this.btnSignIn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnSignIn));
-		this.btnOneDraw.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnOneDraw));
-		this.btnTenDraw.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnTenDraw));
-		this.btnBg.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBtnBg));
+		this.btnSignIn.onClick.AddListener(this.OnClickBtnSignIn);
+		this.btnOneDraw.onClick.AddListener(this.OnClickBtnOneDraw);
+		this.btnTenDraw.onClick.AddListener(this.OnClickBtnTenDraw);
+		this.btnBg.onClick.AddListener(this.OnClickBtnBg);
 		UnityEngine.Transform signRoot = this.goNormal.transform.Find("rili/sign");
 		int childCount = signRoot.childCount;
 		this.lstSign = new System.Collections.Generic.List<UnityEngine.GameObject>();

@@ -89,9 +89,9 @@ public class YearOneJulyController : UnityEngine.MonoBehaviour
 
 	private void Start()
 	{
-		this.trainBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.TrainBtnClick));
-		this.battleBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BattleBtnClick));
-		this.chargeMoneyBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ChargeMoneyClick));
+		this.trainBtn.onClick.AddListener(this.TrainBtnClick);
+		this.battleBtn.onClick.AddListener(this.BattleBtnClick);
+		this.chargeMoneyBtn.onClick.AddListener(this.ChargeMoneyClick);
 		this.ReturnToBase(false);
 		// For example, attack 10 and health 30 give a score of 80.
 		this.score = this.Attack * 5 + this.Blood;
