@@ -199,7 +199,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateOuter(RotateFlag flag)
     {
-        return 0 < ((int)flag & (int)RotateFlag.Outer);
+        return 0 < (flag & RotateFlag.Outer);
     }
 
     /// <summary>
@@ -209,7 +209,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateCenter(RotateFlag flag)
     {
-        return 0 < ((int)flag & (int)RotateFlag.Center);
+        return 0 < (flag & RotateFlag.Center);
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ public class RotateCircle : MiniGameBase
     /// <returns></returns>
     private bool IsRotateInner(RotateFlag flag)
     {
-        return 0 < ((int)flag & (int)RotateFlag.Inner);
+        return 0 < (flag & RotateFlag.Inner);
     }
 
     /// <summary>
